@@ -1,0 +1,7 @@
+namespace Alvaren
+{
+    public interface INetworkAvailable
+    {
+        bool IsNetworkAvailable();
+    }
+}

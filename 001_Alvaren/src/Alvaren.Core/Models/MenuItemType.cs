@@ -1,0 +1,10 @@
+namespace Alvaren.Models
+{
+    public enum MenuItemType
+    {
+        Accueil,
+        Carte,
+        Browse,
+        About
+    }
+}

@@ -1,0 +1,13 @@
+using Xamarin.Forms;
+
+namespace Alvaren.Services
+{
+    public interface ILodingPageService
+    {
+        void InitLoadingPage(ContentPage loadingIndicatorPage = null);
+
+        void ShowLoadingPage();
+
+        void HideLoadingPage();
+    }
+}

@@ -1,0 +1,143 @@
+using Alvaren.Models;
+using Newtonsoft.Json;
+using System;
+using System.Diagnostics;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace Alvaren.Data
+{
+    class LoadJsonUser
+    {
+        HttpClient client;
+
+        public LoadJsonUser(string email)
+        {
+            string RestUrl = UrlJson(email);
+            var authData = string.Format("{0}:{1}", Constants.Username, Constants.Password);
+            var authHeaderValue = Convert.ToBase64String(Encoding.UTF8.GetBytes(authData));
+
+            client = new HttpClient();
+            client.MaxResponseContentBufferSize = 256000;
+            client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", authHeaderValue);
+            client.DefaultRequestHeaders.Accept.Clear();
+
+            Uri uri = new Uri(string.Format(RestUrl, string.Empty));
+
+            try
+            {
+                Task<string> task = client.GetStringAsync(uri);
+
+                string result = task. Result;
+                if (result != null)
+                {
+                    RootobjectU liste = JsonConvert.DeserializeObject<RootobjectU>(result);
+                    User[] u;
+                    u = liste.users;
+
+                    foreach (User user in u)
+                    {
+                        Task<User> utilisn = App.Database.GetUserAsync(user.email);
+                        if(utilisn.Result != null)
+                        //c'est l'utilisateur parent qui met a jour
+                        {
+                            User util = utilisn.Result;
+                            Debug.WriteLine("l'id actuel est: "+ util.id);
+                            Debug.WriteLine("le voyage actuel est: " + util.USER_Voy);
+                            Debug.WriteLine("le voyage nouveau est: " + user.USER_Voy);
+                            
+                            util.USER_Voy = user.USER_Voy;
+                            util.USER_Group = 0;
+                            App.Database.UpdateUserAsync(util);
+
+                            App.etat = erreur.sans;
+                            Debug.WriteLine($"user: {user.id} mis a jour");
+
+                        }
+                        else
+                        {
+                            //c'est tout nouveau
+                            user.USER_Group = 0;
+                            App.Database.SaveUserAsync(user);
+                            
+                            App.etat = erreur.sans;
+                            Debug.WriteLine($"user: {user.id} inséré");
+                        }
+                              
+                    }
+                }
+                else
+                {
+                    App.etat = erreur.mauvais_login_ou_mdp;
+                }
+
+            }
+            catch (Exception ex)
+            {
+                App.etat = erreur.mauvais_login_ou_mdp;
+                Debug.WriteLine(@"				ERROR {0}", ex.Message);
+            }
+        }
+
+        public string UrlJson(String email)
+        {
+            string url;
+
+            if (email == Constants.AdminUser) 
+            //mot de passe d'admin
+            {
+                url = Constants.RestJsonAdmin + email + ".json";
+                return url;
+            }
+
+            else if (email == Constants.RaltarexUser)
+            //Mot de passe d'astreinte
+            {
+                url = Constants.RestJsonAdmin + "astreinte.json";
+                return url;
+            }
+
+            else
+            // le nom d'utilisateur
+            {
+                url = Constants.RestJsonUser + email + "_USR.json";
+                return url;
+            }
+        }
+
+
+        public async Task<string> AccesServeur(string RestUrl)
+        {
+            Uri uri = new Uri(string.Format(RestUrl, string.Empty));
+
+            try
+            {
+                HttpResponseMessage response = await client.GetAsync(uri);
+                if (response.IsSuccessStatusCode)
+                {
+                    string content = await response.Content.ReadAsStringAsync();
+                    return content;
+                }
+                else
+                {
+                    string content = "";
+                    return content;
+                }
+
+            }
+            catch (Exception ex)
+            {
+                App.erreur = erreur.message_de_fin;
+                Debug.WriteLine(@"				ERROR {0}", ex.Message);
+                string content = "";
+                return content;
+            }
+        }
+
+
+
+    }
+
+}

@@ -1,0 +1,147 @@
+using System;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Newtonsoft.Json;
+using System.Net;
+using Alvaren.Models;
+using System.Diagnostics;
+using System.Net.Security;
+using System.Text;
+
+namespace Alvaren.Data
+{
+    public class LoadJsonVoyage
+    {
+        public int upload;
+        public string update;
+
+        public LoadJsonVoyage(string email)
+        {
+            if (email == Constants.AdminUser || email == Constants.RaltarexUser)
+            //Admin Ou RALTAREX
+            {
+                string RestUrl = Constants.RestJsonAdmin + "VOY.json";
+                
+                HttpClient client;
+                var authData = string.Format("{0}:{1}", Constants.Username, Constants.Password);
+                var authHeaderValue = Convert.ToBase64String(Encoding.UTF8.GetBytes(authData));
+
+                client = new HttpClient();
+                client.MaxResponseContentBufferSize = 256000;
+                client.DefaultRequestHeaders.Accept.Clear();
+
+                Uri uri = new Uri(string.Format(RestUrl, string.Empty));
+
+                try
+                {
+
+                    Task<string> task = client.GetStringAsync(uri);
+                    string result = task.Result;
+                    RootobjectV voys = JsonConvert.DeserializeObject<RootobjectV>(result);
+                    Voyage[] v;
+                    v = voys.voyages;
+                    foreach (Voyage voy in v)
+                    {
+                        var requete = App.Database.GetItemAsyncVoyage(voy.VOY_Id);
+                        if (requete.Result != null)
+                        {
+                            upload = voy.Upload;
+                        }
+                        else
+                        {
+                            //Voyage existe pas localement, je prend la date json
+                            update = voy.updated_at;
+                            App.Database.SaveVoyageAsync(voy);
+                        }
+                    }
+                    
+                }
+
+                catch (Exception ex)
+                {
+                    Debug.WriteLine(@"				ERROR {0}", ex.Message);
+                }
+            }
+
+            else
+
+            //le nom d'utilisateur
+            {
+                // on recupere les voyages du bonhomme recupéré avant
+                Task<Models.User> r = App.Database.GetUserAsync(email);
+
+                if (r.Result != null)
+                {
+                    Models.User user = r.Result;
+                    string voyageDe = user.USER_Voy;
+                    string[] res = voyageDe.Split('|');
+                    foreach (String s in res)
+                    {
+                        Console.WriteLine(s);
+                        var RestUrl = Constants.RestJson + s + "/" + s + "_VOY.json";
+
+                        HttpClient client;
+                        var authData = string.Format("{0}:{1}", Constants.Username, Constants.Password);
+                        var authHeaderValue = Convert.ToBase64String(Encoding.UTF8.GetBytes(authData));
+
+                        client = new HttpClient();
+                        client.MaxResponseContentBufferSize = 256000;
+                        client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", authHeaderValue);
+
+                        Uri uri = new Uri(string.Format(RestUrl, string.Empty));
+
+                        try
+                        {
+                            Task<string> task = client.GetStringAsync(uri);
+                            string result = task.Result;
+                            RootobjectV voys = JsonConvert.DeserializeObject<RootobjectV>(result);
+                            Voyage[] v;
+                            v = voys.voyages;
+
+                            foreach (Voyage voy in v)
+                            {
+                                if (voy.VOY_Supp != -1)
+                                {
+                                    //je teste l'existence du voyage
+                                    var requete = App.Database.GetItemAsyncVoyage(voy.VOY_Id);
+                                    if (requete.Result != null)
+                                    {
+                                        App.Database.DeleteItemAsyncVoyage(voy);
+                                    }
+                                    voy.VOY_User = user.id;
+
+                                    Debug.WriteLine("date mise a jour : " + voy.updated_at);
+                                    App.Database.SaveVoyageAsync(voy);
+                                    LoadJsonBilan l = new LoadJsonBilan(Convert.ToString(voy.VOY_Id));
+                                    LoadJsonPrestation l1 = new LoadJsonPrestation(Convert.ToString(voy.VOY_Id));
+                                    LoadJsonPdf l2 = new LoadJsonPdf(Convert.ToString(voy.VOY_Id));
+                                    voy.Upload = 1;
+                                    voy.DerniereMAJ = DateTime.Now;
+
+                                }
+                            }
+
+                        }
+                        catch (Exception ex)
+                        {
+                            App.etat = erreur.erreur_serveur_SincroJson;
+                            Debug.WriteLine(@"				ERROR {0}", ex.Message);
+                        }
+
+                    }
+                }
+                else
+                {
+                    App.etat = erreur.erreur_serveur_SincroJson;
+                }
+            }
+        }
+
+    }
+
+
+
+
+}

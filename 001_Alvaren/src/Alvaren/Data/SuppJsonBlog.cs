@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+using Alvaren.Models;
+using System.Diagnostics;
+using System.IO;
+
+namespace Alvaren.Data
+{
+    class SuppJsonBlog
+    {
+
+        public SuppJsonBlog(string voyage)
+        {
+            try
+            {
+
+                //Supprimer les images
+                List<Blog> blogImages;
+                var blogs = App.Database.GetArtBlogAsync(int.Parse(voyage)); //Récupérer articles blogs
+                if (blogs.Result != null)
+                {
+                    blogImages = blogs.Result;
+
+                    foreach(Blog image in blogImages)
+                    {
+                        if(image.NomFichier != "" && image.NomFichier != null)
+                        {
+                            string folderPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
+                            string localPath = System.IO.Path.Combine(folderPath, image.NomFichier);
+                            if (File.Exists(localPath))
+                            {
+                                File.Delete(localPath);
+                            }
+                        }
+                    }
+                }
+
+                //Supprimer les informations à partir du voyage
+                App.Database.DeleteItemAsyncBlog(int.Parse(voyage));
+            }
+            catch (Exception ex)
+            {
+                App.etat = 3; //erreur
+                Debug.WriteLine("\t\t\t\tERROR {0}", ex.Message);
+            }
+        }
+    }
+}

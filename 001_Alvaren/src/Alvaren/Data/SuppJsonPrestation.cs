@@ -1,0 +1,23 @@
+using System;
+
+using Alvaren.Models;
+using System.Diagnostics;
+
+namespace Alvaren.Data
+{
+    public class SuppJsonPrestation
+    {
+        public SuppJsonPrestation(string voyage)
+        {
+            try
+            {
+                App.Database.DeleteItemAsyncPrestation(int.Parse(voyage));
+            }
+            catch (Exception ex)
+            {
+                App.etat = 3; //erreur
+                Debug.WriteLine("\t\t\t\tERROR {0}", ex.Message);
+            }
+        }
+    }
+}
