@@ -33,12 +33,12 @@ namespace Alvaren.Views
         }
 
        
-		    async void Carte_Clicked(object sender,SelectedItemChangedEventArgs args)
+		    async void Carte_Clicked(object sender,EventArgs args)
 		    {
 		       await Navigation.PushAsync(new Carte(idVoyage));
 		    }
 
-        async void Prestation_Clicked(object sender, SelectedItemChangedEventArgs args)
+        async void Prestation_Clicked(object sender, EventArgs args)
         {
             await Navigation.PushAsync(new PrestAccueilPage(idVoyage, mail, profil));
         }

@@ -26,12 +26,12 @@ namespace Alvaren.Views
 
         }
 
-        async void Carte_Clicked(object sender, SelectedItemChangedEventArgs args)
+        async void Carte_Clicked(object sender, EventArgs args)
         {
             await Navigation.PushAsync(new Alvaren.Models.Carte(idVoyage));
         }
 
-        async void Prestation_Clicked(object sender, SelectedItemChangedEventArgs args)
+        async void Prestation_Clicked(object sender, EventArgs args)
         {
             await Navigation.PushAsync(new PrestAccueilPage(idVoyage, mail, profil));
         }

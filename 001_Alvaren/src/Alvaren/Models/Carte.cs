@@ -13,7 +13,7 @@ namespace Alvaren.Models
        public int compteur;
        private List<double> latitude = new List<double>();
        private List<double> longitude = new List<double>();
-       public Carte(int idVoyage)
+       public Carte(int idVoyage, Func<Prestation, bool> filtre = null)
         {
             map = new Map
             {
@@ -26,6 +26,7 @@ namespace Alvaren.Models
             if (tache != null)
             {
                 list = tache.Result;
+                if (filtre != null) list = list.Where(filtre).ToList();
                 compteur = 0;          
                 foreach (var prestation in list)
                 {

@@ -8,7 +8,6 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Net.Http;
 using Alvaren.Views;
-using Alvaren.Helpers;
 using Alvaren.Models;
 using Alvaren.Data;
 using SQLite;

@@ -8,7 +8,6 @@ using Newtonsoft.Json;
 using System.IO;
 using System.Threading.Tasks;
 using System.Collections.ObjectModel;
-using static Alvaren.Models.LesUrl;
 
 namespace Alvaren.ViewModels
 {

@@ -35,7 +35,7 @@ namespace Alvaren.Data
                 b = liste.Bilans;
 
                 int nb = b.Length;
-                App.Database.DeleteItemAsyncBilan((int.Parse(voyage)));
+                App.Database.DeleteItemAsyncBilan((int.Parse(voyage))).Wait();
                 
                 int num = 0;
                 foreach (Bilan bilan in b)
@@ -44,7 +44,7 @@ namespace Alvaren.Data
                     bilan.BILAN_nbQuestion = nb;
                     bilan.BILAN_Question_NumLocal = num;
                     bilan.BILAN_Etat = 0;
-                    App.Database.SaveBilanAsync(bilan);
+                    App.Database.SaveBilanAsync(bilan).Wait();
                     Debug.WriteLine($"bilan: {bilan.BILAN_Num} inséré avec num question {bilan.BILAN_Question_NumLocal}sur {bilan.BILAN_nbQuestion}");
                 }
 

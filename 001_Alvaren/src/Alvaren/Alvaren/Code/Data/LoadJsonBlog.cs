@@ -47,7 +47,7 @@ namespace Alvaren.Data
                     {
                         LoadJsonBlogImage l3 = new LoadJsonBlogImage(blog.NomFichier, blog.IdVoyage);
                     }
-                    App.Database.SaveArtBlogAsync(blog);
+                    App.Database.SaveArtBlogAsync(blog).Wait();
                     Debug.WriteLine($"bilan: {blog.ID} inséré avec le titre {blog.Libelle}");
                 }
 

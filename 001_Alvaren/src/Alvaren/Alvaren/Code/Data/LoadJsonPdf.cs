@@ -58,7 +58,7 @@ namespace Alvaren.Data
                 }
 
                 //supprimer tous les enregistrements de la db
-                App.Database.DeleteItemAsyncPdf((int.Parse(voyage)));
+                App.Database.DeleteItemAsyncPdf((int.Parse(voyage))).Wait();
                 // remplir la nouvelle table et télécharger les fichiers les uns derrière les autres
                 foreach (PDF oF in f)
                 {
@@ -89,7 +89,7 @@ namespace Alvaren.Data
                             }
                         }
 
-                        App.Database.SavePdfAsync(oF);
+                        App.Database.SavePdfAsync(oF).Wait();
                     }
 
 

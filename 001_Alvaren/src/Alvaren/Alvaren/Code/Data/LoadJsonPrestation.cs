@@ -38,11 +38,11 @@ namespace Alvaren.Data
                 Prestation[] v;
                 v = voys.Prestations;
 
-                App.Database.DeleteItemAsyncPrestation(int.Parse(voyage));
+                App.Database.DeleteItemAsyncPrestation(int.Parse(voyage)).Wait();
                 
                 foreach (Prestation p in v)
                 {
-                    App.Database.SaveItemAsync(p);
+                    App.Database.SaveItemAsync(p).Wait();
                     Debug.WriteLine($"prestation: {p.IFD_Num} inséré");
                 }
             }

@@ -50,7 +50,7 @@ namespace Alvaren.Data
                             
                             util.USER_Voy = user.USER_Voy;
                             util.USER_Group = 0;
-                            App.Database.UpdateUserAsync(util);
+                            App.Database.UpdateUserAsync(util).Wait();
 
                             App.etat = erreur.sans;
                             Debug.WriteLine($"user: {user.id} mis a jour");
@@ -60,7 +60,7 @@ namespace Alvaren.Data
                         {
                             //c'est tout nouveau
                             user.USER_Group = 0;
-                            App.Database.SaveUserAsync(user);
+                            App.Database.SaveUserAsync(user).Wait();
                             
                             App.etat = erreur.sans;
                             Debug.WriteLine($"user: {user.id} inséré");

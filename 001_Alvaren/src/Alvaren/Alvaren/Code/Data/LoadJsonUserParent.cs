@@ -43,10 +43,10 @@ class LoadJsonUserParent
                     //c'est l'utilisateur parent qui met a jour
                     {
                         User suppr = utilisn.Result;
-                        App.Database.DeleteUserAsync(suppr);
+                        App.Database.DeleteUserAsync(suppr).Wait();
                     }
                     //c'est tout nouveau
-                    App.Database.SaveUserAsync(user);
+                    App.Database.SaveUserAsync(user).Wait();
 
                     App.etat = erreur.sans;
                     Debug.WriteLine($"user: {user.id} inséré");

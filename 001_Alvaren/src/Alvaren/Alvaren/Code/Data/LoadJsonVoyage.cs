@@ -53,7 +53,7 @@ namespace Alvaren.Data
                         {
                             //Voyage existe pas localement, je prend la date json
                             update = voy.updated_at;
-                            App.Database.SaveVoyageAsync(voy);
+                            App.Database.SaveVoyageAsync(voy).Wait();
                         }
                     }
                     
@@ -108,12 +108,12 @@ namespace Alvaren.Data
                                     var requete = App.Database.GetItemAsyncVoyage(voy.VOY_Id);
                                     if (requete.Result != null)
                                     {
-                                        App.Database.DeleteItemAsyncVoyage(voy);
+                                        App.Database.DeleteItemAsyncVoyage(voy).Wait();
                                     }
                                     voy.VOY_User = user.id;
 
                                     Debug.WriteLine("date mise a jour : " + voy.updated_at);
-                                    App.Database.SaveVoyageAsync(voy);
+                                    App.Database.SaveVoyageAsync(voy).Wait();
                                     LoadJsonBilan l = new LoadJsonBilan(Convert.ToString(voy.VOY_Id));
                                     LoadJsonPrestation l1 = new LoadJsonPrestation(Convert.ToString(voy.VOY_Id));
                                     LoadJsonPdf l2 = new LoadJsonPdf(Convert.ToString(voy.VOY_Id));

@@ -55,16 +55,16 @@ namespace Alvaren.Data
                                     var requete = App.Database.GetItemAsyncVoyage(voy.VOY_Id);
                                     if (requete.Result != null)
                                     {
-                                        App.Database.DeleteItemAsyncVoyage(voy);
+                                        App.Database.DeleteItemAsyncVoyage(voy).Wait();
                                     }
                                     voy.VOY_User = user.id;
 
                                     Debug.WriteLine("date mise a jour : " + voy.updated_at);
-                                    App.Database.SaveVoyageAsync(voy);
+                                    App.Database.SaveVoyageAsync(voy).Wait();
                                     LoadJsonPrestation l1 = new LoadJsonPrestation(Convert.ToString(voy.VOY_Id));
                                     voy.Upload = 1;
                                     voy.DerniereMAJ = DateTime.Now;
-                                    App.Database.UpdateVoyageAsync(voy);
+                                    App.Database.UpdateVoyageAsync(voy).Wait();
                                 }
                             }
 

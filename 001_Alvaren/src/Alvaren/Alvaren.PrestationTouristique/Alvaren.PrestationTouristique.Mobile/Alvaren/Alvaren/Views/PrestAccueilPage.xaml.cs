@@ -44,5 +44,10 @@ namespace Alvaren.Views
         {
             await Navigation.PushAsync(new RestauListPage(idVoyage, mail, profil, voy.updated_at));
         }
+
+        async void Divers_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushAsync(new DiversListPage(idVoyage, mail, profil, voy.updated_at));
+        }
     }
 }

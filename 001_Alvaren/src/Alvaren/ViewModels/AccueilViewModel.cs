@@ -1,0 +1,9 @@
+namespace Alvaren.ViewModels
+{
+    public class AccueilViewModel : BaseViewModel
+    {
+        public AccueilViewModel(string mail)
+        {
+        }
+    }
+}

@@ -1,0 +1,14 @@
+// Stand-in for Xamarin.Forms.Xaml: the XamlCompilation attribute (the XAML is loaded at run time here either way).
+using System;
+
+namespace Xamarin.Forms.Xaml
+{
+    public enum XamlCompilationOptions { Skip = 1, Compile = 2 }
+
+    [AttributeUsage(AttributeTargets.Assembly | AttributeTargets.Module | AttributeTargets.Class, Inherited = false)]
+    public sealed class XamlCompilationAttribute : Attribute
+    {
+        public XamlCompilationAttribute(XamlCompilationOptions xamlCompilationOptions) { XamlCompilationOptions = xamlCompilationOptions; }
+        public XamlCompilationOptions XamlCompilationOptions { get; set; }
+    }
+}
