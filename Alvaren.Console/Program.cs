@@ -1,9 +1,11 @@
 // The phone's part: starts the UI thread, creates the app on it, then shows its pages as text and carries out the
 // commands typed on standard input (help lists them) until quit or the end of the input.
 using System;
+using System.Globalization;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform;
 
+CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("fr-FR"); // a French phone
 var ecran = new Ecran();
 UiThread.Run(() => new Alvaren.App().SendStart());
 Console.WriteLine(ecran.Screen());

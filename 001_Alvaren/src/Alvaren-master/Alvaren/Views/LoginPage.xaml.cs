@@ -270,6 +270,7 @@ namespace Alvaren.Views
                             ListeVoyVide(email);
                         }
                         await Navigation.PushAsync(new VoyagePage(email, profil));
+                        Navigation.RemovePage(this);
 
                     }
 
