@@ -36,6 +36,7 @@ namespace Alvaren.Tests
         {
             Environment.SetEnvironmentVariable("HOME", Dossier);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
+            Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create);
             Environment.SetEnvironmentVariable("ALVAREN_GALERIE", Path.Combine(Dossier, "Galerie"));
             Copier(Path.Combine(AppContext.BaseDirectory, "donnees"), Donnees);
             serveur?.StopAsync().Wait();
