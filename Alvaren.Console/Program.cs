@@ -6,6 +6,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform;
 
 CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("fr-FR"); // a French phone
+Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create); // the phone's documents folder
 var ecran = new Ecran();
 UiThread.Run(() => new Alvaren.App().SendStart());
 Console.WriteLine(ecran.Screen());

@@ -37,6 +37,7 @@ namespace Alvaren.Tests
             Environment.SetEnvironmentVariable("HOME", Dossier);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
             Environment.SetEnvironmentVariable("ALVAREN_GALERIE", Path.Combine(Dossier, "Galerie"));
+            Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create);
             Copier(Path.Combine(AppContext.BaseDirectory, "donnees"), Donnees);
             serveur?.StopAsync().Wait();
             serveur = ServeurRaltarex.Demarrer(Donnees, Port);
