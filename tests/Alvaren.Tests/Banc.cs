@@ -38,6 +38,7 @@ namespace Alvaren.Tests
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
             Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create);
             Environment.SetEnvironmentVariable("ALVAREN_GALERIE", Path.Combine(Dossier, "Galerie"));
+            Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create);
             Copier(Path.Combine(AppContext.BaseDirectory, "donnees"), Donnees);
             serveur?.StopAsync().Wait();
             serveur = ServeurRaltarex.Demarrer(Donnees, Port);
