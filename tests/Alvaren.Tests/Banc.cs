@@ -38,7 +38,6 @@ namespace Alvaren.Tests
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
             Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create);
             Environment.SetEnvironmentVariable("ALVAREN_GALERIE", Path.Combine(Dossier, "Galerie"));
-            Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create);
             Copier(Path.Combine(AppContext.BaseDirectory, "donnees"), Donnees);
             serveur?.StopAsync().Wait();
             serveur = ServeurRaltarex.Demarrer(Donnees, Port);
@@ -93,6 +92,12 @@ namespace Alvaren.Tests
             return port;
         }
 
-        public void Dispose() => UiThread.Run(() => { while (Application.PendingAlerts.Count > 0) Application.PendingAlerts[0].Answer(false); });
+        public void Dispose()
+        {
+            UiThread.Run(() => { while (Application.PendingAlerts.Count > 0) Application.PendingAlerts[0].Answer(false); });
+            serveur.StopAsync().Wait();
+            serveur = null;
+            Directory.Delete(Dossier, true);
+        }
     }
 }
