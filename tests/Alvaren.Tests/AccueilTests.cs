@@ -64,6 +64,7 @@ namespace Alvaren.Tests
             Ecran.Tap(Notice);
             Assert.Equal("Des mises à jour du voyage sont disponibles, souhaitez vous les effectuer?\nChargement effectué avec succès\n", Alertes());
             Assert.Equal("2026-12-01 09:00:00", DateStockee(101));
+            Assert.DoesNotContain(Notice, Ecrit);
 
             Ecran.Tap("Se deconnecter");
             Connexion("ALV2027-01", "chauffeur101");
@@ -74,6 +75,7 @@ namespace Alvaren.Tests
             Ecran.Tap(Notice);
             Assert.Equal("Des mises à jour du voyage sont disponibles, souhaitez vous les effectuer?\nChargement effectué avec succès\n", Alertes());
             Assert.Equal("2026-12-05 18:00:00", DateStockee(101));
+            Assert.DoesNotContain(Notice, Ecrit);
         }
 
         [Fact]

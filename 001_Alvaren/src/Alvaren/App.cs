@@ -28,7 +28,6 @@ namespace Alvaren
             else
                 erreur = 1;
 
-            Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create); // le dossier des documents (PDF, photos) existe sur le téléphone
             MainPage = new NavigationPage(new LoginPage());
         }
 

@@ -112,6 +112,7 @@ namespace Alvaren.Views
                             voy.updated_at = dateFichier;
                             await App.Database.UpdateVoyageAsync(voy);
                             notif.IsVisible = false;
+                            VoyagePage.notif = false;
                         }
                     }
                     await Navigation.PopModalAsync();

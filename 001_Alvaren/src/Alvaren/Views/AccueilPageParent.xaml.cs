@@ -109,6 +109,7 @@ namespace Alvaren.Views
                                 //update date
                                 await App.Database.UpdateVoyageAsync(voy);
                                 notif.IsVisible = false;
+                                VoyagePage.notif = false;
                             }
                         }
                         await Navigation.PopModalAsync();
