@@ -97,6 +97,9 @@ namespace Alvaren.Tests
             Assert.Contains("Carte (Satellite)", Ecrit);
             Ecran.Tap("Carte");
             Assert.Contains("Carte (Street)", Ecrit);
+
+            Ecran.Slide(10);
+            Assert.Contains("Région : centre (49.1255, 0.37892), 0.3516° x 0.3516°", Ecrit); // 360 / 2^10
         }
 
         [Fact]

@@ -135,6 +135,7 @@ namespace Alvaren.Models
             };
 
             stackLayout.Children.Add(map);
+            stackLayout.Children.Add(slider);
             stackLayout.Children.Add(choix);
             Content = stackLayout;
             ((Map)map).PropertyChanged += (sender, e) =>
