@@ -9,7 +9,7 @@ using Plugin.Media.Abstractions;
 
 namespace Plugin.Media.Abstractions
 {
-    public enum PhotoSize { Small, Medium, Large, Full }
+    public enum PhotoSize { Medium }
 
     public class StoreCameraMediaOptions
     {
@@ -20,7 +20,7 @@ namespace Plugin.Media.Abstractions
 
     public class PickMediaOptions
     {
-        public PhotoSize PhotoSize { get; set; } = PhotoSize.Full;
+        public PhotoSize PhotoSize { get; set; }
     }
 
     public sealed class MediaFile : IDisposable

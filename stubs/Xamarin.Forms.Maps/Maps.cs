@@ -9,7 +9,7 @@ namespace Xamarin.Forms.Maps
 {
     public enum MapType { Street, Satellite, Hybrid }
 
-    public enum PinType { Generic, Place }
+    public enum PinType { Place }
 
     public struct Position
     {

@@ -19,7 +19,6 @@ namespace Xamarin.Forms
 
         public string PropertyName { get; private set; }
         public Type ReturnType { get; private set; }
-        public Type DeclaringType { get; private set; }
         public object DefaultValue { get; private set; }
         public BindingMode DefaultBindingMode { get; private set; }
         internal BindingPropertyChangedDelegate PropertyChanged { get; private set; }
@@ -34,14 +33,11 @@ namespace Xamarin.Forms
             {
                 PropertyName = propertyName,
                 ReturnType = returnType,
-                DeclaringType = declaringType,
                 DefaultValue = defaultValue,
                 DefaultBindingMode = defaultBindingMode == BindingMode.Default ? BindingMode.OneWay : defaultBindingMode,
                 PropertyChanged = propertyChanged
             };
         }
-
-        public override string ToString() => DeclaringType.Name + "." + PropertyName;
     }
 
     public abstract class BindingBase
@@ -51,8 +47,6 @@ namespace Xamarin.Forms
 
     public class Binding : BindingBase
     {
-        public Binding() { }
-
         public Binding(string path, BindingMode mode = BindingMode.Default)
         {
             Path = path;
@@ -72,7 +66,6 @@ namespace Xamarin.Forms
         bool ownBindingContext;
 
         public event PropertyChangedEventHandler PropertyChanged;
-        public event EventHandler BindingContextChanged;
 
         public object BindingContext
         {
@@ -132,8 +125,6 @@ namespace Xamarin.Forms
                 expression.UpdateSource(value);
         }
 
-        internal void SetValueKeepBinding(BindableProperty property, object value) => SetValueCore(property, value, null);
-
         public static void SetInheritedBindingContext(BindableObject bindable, object value)
         {
             if (bindable == null || bindable.ownBindingContext)
@@ -146,7 +137,6 @@ namespace Xamarin.Forms
             var context = BindingContext;
             foreach (var expression in bindings.Values.ToList())
                 expression.Apply(context);
-            BindingContextChanged?.Invoke(this, EventArgs.Empty);
         }
 
         protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)

@@ -25,12 +25,7 @@ namespace Xamarin.Forms
         public void SendClicked() => Clicked?.Invoke(this, EventArgs.Empty);
     }
 
-    public class InputView : View
-    {
-        public static readonly BindableProperty KeyboardProperty = BindableProperty.Create(nameof(Keyboard), typeof(Keyboard), typeof(InputView), Keyboard.Default);
-
-        public Keyboard Keyboard { get => (Keyboard)GetValue(KeyboardProperty); set => SetValue(KeyboardProperty, value); }
-    }
+    public class InputView : View { }
 
     public class Entry : InputView
     {
@@ -43,8 +38,6 @@ namespace Xamarin.Forms
         public bool IsPassword { get => (bool)GetValue(IsPasswordProperty); set => SetValue(IsPasswordProperty, value); }
 
         public event EventHandler Completed;
-
-        public void SendCompleted() => Completed?.Invoke(this, EventArgs.Empty);
     }
 
     public class Editor : InputView
@@ -83,13 +76,11 @@ namespace Xamarin.Forms
 
     public class ValueChangedEventArgs : EventArgs
     {
-        public ValueChangedEventArgs(double oldValue, double newValue)
+        public ValueChangedEventArgs(double newValue)
         {
-            OldValue = oldValue;
             NewValue = newValue;
         }
 
-        public double OldValue { get; }
         public double NewValue { get; }
     }
 
@@ -98,9 +89,7 @@ namespace Xamarin.Forms
         public static readonly BindableProperty MinimumProperty = BindableProperty.Create(nameof(Minimum), typeof(double), typeof(Slider), 0d);
         public static readonly BindableProperty MaximumProperty = BindableProperty.Create(nameof(Maximum), typeof(double), typeof(Slider), 1d);
         public static readonly BindableProperty ValueProperty = BindableProperty.Create(nameof(Value), typeof(double), typeof(Slider), 0d, BindingMode.TwoWay,
-            (bindable, oldValue, newValue) => ((Slider)bindable).ValueChanged?.Invoke(bindable, new ValueChangedEventArgs((double)oldValue, (double)newValue)));
-
-        public Slider() { }
+            (bindable, oldValue, newValue) => ((Slider)bindable).ValueChanged?.Invoke(bindable, new ValueChangedEventArgs((double)newValue)));
 
         public Slider(double min, double max, double val)
         {
@@ -120,11 +109,7 @@ namespace Xamarin.Forms
         public event EventHandler<ValueChangedEventArgs> ValueChanged;
     }
 
-    public abstract class WebViewSource : BindableObject
-    {
-        public static implicit operator WebViewSource(string url) => new UrlWebViewSource { Url = url };
-        public static implicit operator WebViewSource(Uri url) => new UrlWebViewSource { Url = url?.AbsoluteUri };
-    }
+    public abstract class WebViewSource : BindableObject { }
 
     public class UrlWebViewSource : WebViewSource
     {
@@ -136,10 +121,8 @@ namespace Xamarin.Forms
     public class HtmlWebViewSource : WebViewSource
     {
         public static readonly BindableProperty HtmlProperty = BindableProperty.Create(nameof(Html), typeof(string), typeof(HtmlWebViewSource), null);
-        public static readonly BindableProperty BaseUrlProperty = BindableProperty.Create(nameof(BaseUrl), typeof(string), typeof(HtmlWebViewSource), null);
 
         public string Html { get => (string)GetValue(HtmlProperty); set => SetValue(HtmlProperty, value); }
-        public string BaseUrl { get => (string)GetValue(BaseUrlProperty); set => SetValue(BaseUrlProperty, value); }
     }
 
     public class WebView : View
@@ -200,7 +183,6 @@ namespace Xamarin.Forms
         public static readonly BindableProperty IsRefreshingProperty = BindableProperty.Create(nameof(IsRefreshing), typeof(bool), typeof(ListView), false, BindingMode.TwoWay);
         public static readonly BindableProperty RefreshCommandProperty = BindableProperty.Create(nameof(RefreshCommand), typeof(ICommand), typeof(ListView), null);
         public static readonly BindableProperty IsPullToRefreshEnabledProperty = BindableProperty.Create(nameof(IsPullToRefreshEnabled), typeof(bool), typeof(ListView), false);
-        public static readonly BindableProperty HasUnevenRowsProperty = BindableProperty.Create(nameof(HasUnevenRows), typeof(bool), typeof(ListView), false);
 
         public IEnumerable ItemsSource { get => (IEnumerable)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
         public DataTemplate ItemTemplate { get => (DataTemplate)GetValue(ItemTemplateProperty); set => SetValue(ItemTemplateProperty, value); }
@@ -208,19 +190,8 @@ namespace Xamarin.Forms
         public bool IsRefreshing { get => (bool)GetValue(IsRefreshingProperty); set => SetValue(IsRefreshingProperty, value); }
         public ICommand RefreshCommand { get => (ICommand)GetValue(RefreshCommandProperty); set => SetValue(RefreshCommandProperty, value); }
         public bool IsPullToRefreshEnabled { get => (bool)GetValue(IsPullToRefreshEnabledProperty); set => SetValue(IsPullToRefreshEnabledProperty, value); }
-        public bool HasUnevenRows { get => (bool)GetValue(HasUnevenRowsProperty); set => SetValue(HasUnevenRowsProperty, value); }
 
         public event EventHandler<SelectedItemChangedEventArgs> ItemSelected;
-
-        // Pull to refresh: shows the refreshing state (keeping its binding) and runs RefreshCommand.
-        public void BeginRefresh()
-        {
-            SetValueKeepBinding(IsRefreshingProperty, true);
-            if (RefreshCommand != null && RefreshCommand.CanExecute(null))
-                RefreshCommand.Execute(null);
-        }
-
-        public void EndRefresh() => SetValueKeepBinding(IsRefreshingProperty, false);
     }
 
     public class ToolbarItem : Element

@@ -4,7 +4,5 @@ namespace Xamarin.Forms.Internals
     public static class NumericExtensions
     {
         public static double Clamp(this double self, double min, double max) => self < min ? min : self > max ? max : self;
-
-        public static int Clamp(this int self, int min, int max) => self < min ? min : self > max ? max : self;
     }
 }

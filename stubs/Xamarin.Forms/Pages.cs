@@ -11,15 +11,10 @@ namespace Xamarin.Forms
         IReadOnlyList<Page> NavigationStack { get; }
         IReadOnlyList<Page> ModalStack { get; }
         Task PushAsync(Page page);
-        Task PushAsync(Page page, bool animated);
         Task<Page> PopAsync();
-        Task<Page> PopAsync(bool animated);
         Task PopToRootAsync();
-        Task PopToRootAsync(bool animated);
-        Task PushModalAsync(Page page);
         Task PushModalAsync(Page page, bool animated);
         Task<Page> PopModalAsync();
-        Task<Page> PopModalAsync(bool animated);
         void InsertPageBefore(Page page, Page before);
         void RemovePage(Page page);
     }
@@ -42,13 +37,11 @@ namespace Xamarin.Forms
 
         public INavigation Navigation { get; }
 
-        public Task DisplayAlert(string title, string message, string cancel) => Application.ShowAlert(this, title, message, null, cancel);
+        public Task DisplayAlert(string title, string message, string cancel) => Application.ShowAlert(title, message, null, cancel);
 
-        public Task<bool> DisplayAlert(string title, string message, string accept, string cancel) => Application.ShowAlert(this, title, message, accept, cancel);
+        public Task<bool> DisplayAlert(string title, string message, string accept, string cancel) => Application.ShowAlert(title, message, accept, cancel);
 
         protected virtual void OnAppearing() { }
-
-        protected virtual void OnDisappearing() { }
 
         protected virtual bool OnBackButtonPressed() => false;
 
@@ -68,7 +61,6 @@ namespace Xamarin.Forms
             if (!appeared)
                 return;
             appeared = false;
-            OnDisappearing();
         }
 
         internal bool HasAppeared => appeared;
@@ -96,8 +88,6 @@ namespace Xamarin.Forms
     public class NavigationPage : Page
     {
         readonly List<Page> stack = new List<Page>();
-
-        public NavigationPage() { }
 
         public NavigationPage(Page root)
         {
@@ -228,27 +218,19 @@ namespace Xamarin.Forms
         public IReadOnlyList<Page> NavigationStack => Owner?.Stack ?? (IReadOnlyList<Page>)new Page[0];
         public IReadOnlyList<Page> ModalStack => Application.Current?.Modals ?? (IReadOnlyList<Page>)new Page[0];
 
-        public Task PushAsync(Page page) => PushAsync(page, true);
-
-        public Task PushAsync(Page page, bool animated)
+        public Task PushAsync(Page page)
         {
             RequireOwner("PushAsync").Push(page);
             return Task.CompletedTask;
         }
 
-        public Task<Page> PopAsync() => PopAsync(true);
+        public Task<Page> PopAsync() => Task.FromResult(RequireOwner("PopAsync").Pop());
 
-        public Task<Page> PopAsync(bool animated) => Task.FromResult(RequireOwner("PopAsync").Pop());
-
-        public Task PopToRootAsync() => PopToRootAsync(true);
-
-        public Task PopToRootAsync(bool animated)
+        public Task PopToRootAsync()
         {
             RequireOwner("PopToRootAsync").PopToRoot();
             return Task.CompletedTask;
         }
-
-        public Task PushModalAsync(Page page) => PushModalAsync(page, true);
 
         public Task PushModalAsync(Page page, bool animated)
         {
@@ -256,9 +238,7 @@ namespace Xamarin.Forms
             return Task.CompletedTask;
         }
 
-        public Task<Page> PopModalAsync() => PopModalAsync(true);
-
-        public Task<Page> PopModalAsync(bool animated) => Task.FromResult(App.PopModal());
+        public Task<Page> PopModalAsync() => Task.FromResult(App.PopModal());
 
         public void InsertPageBefore(Page page, Page before) => RequireOwner("InsertPageBefore").InsertBefore(page, before);
 
@@ -269,7 +249,6 @@ namespace Xamarin.Forms
     {
         readonly TaskCompletionSource<bool> answer = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
 
-        public Page Page;
         public string Title, Message, Accept, Cancel;
 
         internal Task<bool> Task => answer.Task;
@@ -358,9 +337,9 @@ namespace Xamarin.Forms
             }
         }
 
-        internal static Task<bool> ShowAlert(Page page, string title, string message, string accept, string cancel)
+        internal static Task<bool> ShowAlert(string title, string message, string accept, string cancel)
         {
-            var alert = new AlertRequest { Page = page, Title = title, Message = message, Accept = accept, Cancel = cancel };
+            var alert = new AlertRequest { Title = title, Message = message, Accept = accept, Cancel = cancel };
             lock (alerts)
                 alerts.Add(alert);
             return alert.Task;
@@ -395,12 +374,8 @@ namespace Xamarin.Forms
         }
 
         protected virtual void OnStart() { }
-        protected virtual void OnSleep() { }
-        protected virtual void OnResume() { }
 
-        // Called by the host at the phone's start, sleep and resume.
+        // Called by the host at the phone's start.
         public void SendStart() => OnStart();
-        public void SendSleep() => OnSleep();
-        public void SendResume() => OnResume();
     }
 }

@@ -26,36 +26,12 @@ namespace Xamarin.Forms
         {
             public override void Post(SendOrPostCallback d, object state) => Enqueue(() => d(state));
 
-            public override void Send(SendOrPostCallback d, object state)
-            {
-                if (IsUiThread)
-                {
-                    d(state);
-                    return;
-                }
-                Exception error = null;
-                using (var done = new ManualResetEventSlim())
-                {
-                    Enqueue(() =>
-                    {
-                        try { d(state); }
-                        catch (Exception ex) { error = ex; }
-                        finally { done.Set(); }
-                    });
-                    done.Wait();
-                }
-                if (error != null)
-                    ExceptionDispatchInfo.Capture(error).Throw();
-            }
-
             // Async-void methods started while this context is current count here until they end.
             public int Operations;
 
             public override void OperationStarted() => ChangeOperations(this, 1);
 
             public override void OperationCompleted() => ChangeOperations(this, -1);
-
-            public override SynchronizationContext CreateCopy() => this;
         }
 
         static readonly object gate = new object();
