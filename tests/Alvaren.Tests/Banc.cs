@@ -1,11 +1,13 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using Alvaren;
 using Microsoft.AspNetCore.Builder;
+using Newtonsoft.Json.Linq;
 using Serveur;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform;
@@ -72,6 +74,15 @@ namespace Alvaren.Tests
             Connexion(identifiant, motDePasse);
             Alertes();
             Ecran.Select(code);
+        }
+
+        // Changes the prestation numbered num in trip 101's data on the server.
+        protected void Prestation(int num, Action<JObject> changer)
+        {
+            string fichier = Path.Combine(Donnees, "json", "101", "101_IFD.json");
+            var racine = JObject.Parse(File.ReadAllText(fichier));
+            changer(racine["Prestations"].Cast<JObject>().Single(p => (int)p["IFD_Num"] == num));
+            File.WriteAllText(fichier, racine.ToString());
         }
 
         static void Copier(string source, string cible)

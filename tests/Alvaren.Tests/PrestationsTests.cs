@@ -143,14 +143,5 @@ namespace Alvaren.Tests
         }
 
         void Ouvrir(Func<Page> page) => UiThread.Run(() => { Application.TopPage.Navigation.PushAsync(page()); });
-
-        // Changes the prestation numbered num in the trip's data on the server.
-        void Prestation(int num, Action<JObject> changer)
-        {
-            string fichier = Path.Combine(Donnees, "json", "101", "101_IFD.json");
-            var racine = JObject.Parse(File.ReadAllText(fichier));
-            changer(racine["Prestations"].Cast<JObject>().Single(p => (int)p["IFD_Num"] == num));
-            File.WriteAllText(fichier, racine.ToString());
-        }
     }
 }

@@ -118,14 +118,6 @@ namespace Alvaren.Tests
             Assert.IsType<ProgsPage>(Ecran.Page);
         }
 
-        // Changes the prestation numbered num in the trip's data on the server.
-        void Prestation(int num, Action<JObject> changer)
-        {
-            string fichier = Path.Combine(Donnees, "json", "101", "101_IFD.json");
-            var racine = JObject.Parse(File.ReadAllText(fichier));
-            changer(racine["Prestations"].Cast<JObject>().Single(p => (int)p["IFD_Num"] == num));
-            File.WriteAllText(fichier, racine.ToString());
-        }
 
         // Adds a document of a visit of trip 101 on the server.
         void Document(int num, string prestation, string masquerP, string masquerC, string nomFichier, string libelle)
