@@ -234,7 +234,6 @@ namespace Xamarin.Forms.Platform
             {
                 case Button b: return (b.Text ?? "").Trim();
                 case Image i: return NomImage(i.Source) ?? "";
-                case Label l: return (l.Text ?? "").Trim();
                 case ToolbarItem t: return !string.IsNullOrEmpty(t.Text) ? t.Text.Trim() : NomImage(t.Icon) ?? "";
             }
             return "";
@@ -296,8 +295,6 @@ namespace Xamarin.Forms.Platform
             switch (o)
             {
                 case Label l:
-                    if (Touchable(l))
-                        return "[" + TexteBouton(l) + "]";
                     return string.IsNullOrWhiteSpace(l.Text) ? null : "Label: " + l.Text;
                 case Button b:
                     return "[" + (b.Text ?? "").Trim() + "]" + (b.IsEnabled ? "" : " (inactif)");
