@@ -43,6 +43,12 @@ namespace Alvaren.Tests
             Copier(Path.Combine(AppContext.BaseDirectory, "donnees"), Donnees);
             serveur?.StopAsync().Wait();
             serveur = ServeurRaltarex.Demarrer(Donnees, Port);
+            Redemarrer();
+        }
+
+        // Starts the app again on the same phone: its database is opened anew.
+        protected void Redemarrer()
+        {
             typeof(App).GetField("database", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             UiThread.Run(() => new App().SendStart());
         }

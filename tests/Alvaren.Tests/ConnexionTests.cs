@@ -45,6 +45,10 @@ namespace Alvaren.Tests
         [Fact]
         public void ParentEtChauffeurParCodeDuVoyage()
         {
+            // A wrong password stores the trip code's user without its trip; the right one, after a restart, loads it.
+            Connexion("alv2027/-01", "faux");
+            Assert.Equal("Les identifiants ne correspondent à aucun voyage\n", Alertes());
+            Redemarrer();
             Connexion("alv2027/-01", "parent101");
             Alertes();
             Assert.Equal("parent", LoginPage.profil);
@@ -58,6 +62,14 @@ namespace Alvaren.Tests
             Ecran.Select("ALV2027-01");
             Assert.IsType<AccueilPageTransporteur>(Ecran.Page);
             Assert.Equal("ALV2027-01", Ecran.Page.Title);
+
+            Ecran.Tap("Se deconnecter");
+            Connexion("ALV2027-02", "faux");
+            Alertes();
+            Redemarrer();
+            Connexion("ALV2027-02", "chauffeur102");
+            Ecran.Select("ALV2027-02");
+            Assert.IsType<AccueilPageTransporteur>(Ecran.Page);
         }
 
         [Fact]

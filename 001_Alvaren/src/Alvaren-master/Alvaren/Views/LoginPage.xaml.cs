@@ -7,6 +7,7 @@ using Xamarin.Forms.Xaml;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Net.Http;
+using System.Threading.Tasks;
 using Alvaren.Views;
 using Alvaren.Models;
 using Alvaren.Data;
@@ -85,7 +86,7 @@ namespace Alvaren.Views
         }
 
 
-        public async void ListeVoyVideParent(string email)
+        public async Task ListeVoyVideParent(string email)
         {
             LoadJsonUserParent loaduser = new LoadJsonUserParent(email);
             if (App.etat == 0)
@@ -486,7 +487,7 @@ namespace Alvaren.Views
                         List<Voyage> voyages = await App.Database.GetVoyageAsync(utilisateur.id);
                         if (voyages.Count < 1)
                         {
-                            ListeVoyVideParent(email);
+                            await ListeVoyVideParent(email);
                         }
 
                         await Navigation.PushAsync(new VoyagePage(email, profil));
@@ -499,7 +500,7 @@ namespace Alvaren.Views
                         List<Voyage> voyages = await App.Database.GetVoyageAsync(utilisateur.id);
                         if (voyages.Count < 1)
                         {
-                            ListeVoyVideParent(email);
+                            await ListeVoyVideParent(email);
                         }
                         await Navigation.PushAsync(new VoyagePage(email, profil));
                         Navigation.RemovePage(this);
