@@ -61,6 +61,12 @@ namespace Alvaren.Tests
             DateServeur(101, "2026-11-20 10:00:00", "2026-12-01 09:00:00");
             Ecran.Select("ALV2027-01");
             Assert.IsType<AccueilPageParent>(Ecran.Page);
+            string prestations = Path.Combine(Donnees, "json", "101", "101_IFD.json");
+            File.Move(prestations, prestations + ".bak");
+            Ecran.Tap(Notice);
+            Assert.Equal("Des mises à jour du voyage sont disponibles, souhaitez vous les effectuer?\nErreur chargement. Merci de réessayer\n", Alertes());
+            Assert.Contains(Notice, Ecrit);
+            File.Move(prestations + ".bak", prestations);
             Ecran.Tap(Notice);
             Assert.Equal("Des mises à jour du voyage sont disponibles, souhaitez vous les effectuer?\nChargement effectué avec succès\n", Alertes());
             Assert.Equal("2026-12-01 09:00:00", DateStockee(101));

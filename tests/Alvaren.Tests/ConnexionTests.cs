@@ -1,3 +1,4 @@
+using System.IO;
 using Alvaren.Data;
 using Alvaren.Views;
 using Xunit;
@@ -30,16 +31,29 @@ namespace Alvaren.Tests
             Assert.NotEmpty(App.Database.GetPrestsVoyageAsync(101).Result);
             Assert.NotEmpty(App.Database.GetPdfVoyListAsync("101").Result);
             Assert.NotNull(App.Database.GetBilanQuestionNumLocal(101, 1).Result);
+            Assert.Equal(1, App.Database.GetItemAsyncVoyage(101).Result.Upload);
         }
 
         [Fact]
         public void ProfErreursDeConnexion()
         {
-            Connexion("prof@ecole.fr", "mauvais");
+            // The password is the account's on the server, not its identifier: at the first connection, once
+            // stored, and for an account not yet stored.
+            string fichier = Path.Combine(Donnees, "json", "users", "prof@ecole.fr_USR.json");
+            File.WriteAllText(fichier, File.ReadAllText(fichier).Replace("\"password\":\"prof@ecole.fr\"", "\"password\":\"secret\""));
+            Connexion("prof@ecole.fr", "prof@ecole.fr");
             Assert.Equal("Identifiants incorrects\n", Alertes());
             Connexion("inconnu@ecole.fr", "inconnu@ecole.fr");
             Assert.Equal("Les identifiants ne correspondent à aucun compte\n", Alertes());
             Assert.IsType<LoginPage>(Ecran.Page);
+            Connexion("prof@ecole.fr", "secret");
+            Alertes();
+            Assert.IsType<VoyagePage>(Ecran.Page);
+            Redemarrer();
+            Connexion("prof@ecole.fr", "prof@ecole.fr");
+            Assert.Equal("Identifiants incorrects\n", Alertes());
+            Connexion("sansvoyage@ecole.fr", "faux");
+            Assert.Equal("Les identifiants ne correspondent à aucun compte\n", Alertes());
         }
 
         [Fact]

@@ -4,6 +4,7 @@ using System.Linq;
 using Alvaren.Models;
 using Alvaren.Views;
 using Newtonsoft.Json.Linq;
+using Xamarin.Forms;
 using Xunit;
 
 namespace Alvaren.Tests
@@ -86,6 +87,8 @@ namespace Alvaren.Tests
             Ecran.Tap("DocumentsNoir.png");
             Assert.IsType<PdfListPrestaPage>(Ecran.Page);
             Assert.Contains("1. Billets du Mémorial de Caen", Ecrit);
+            Assert.Contains("2. Plan du Mémorial", Ecrit);
+            UiThread.Run(() => Ecran.Page.FindByName<ListView>("PdfListPrestaView").RefreshCommand.Execute(null)); // pull to refresh
             Assert.Contains("2. Plan du Mémorial", Ecrit);
             Ecran.Select("Plan du Mémorial");
             Assert.IsType<PdfPage>(Ecran.Page);

@@ -133,7 +133,6 @@ namespace Alvaren.Views
         {
             App.IsUserLoggedIn = false;
             Navigation.InsertPageBefore(new LoginPage(), this);
-            Navigation.RemovePage(this);
             Navigation.PopAsync();
         }
 
@@ -150,6 +149,7 @@ namespace Alvaren.Views
                 {
                    
                     await Navigation.PushModalAsync(new PopUpPage(),true);
+                    App.etat = 0;
                     LoadJsonPrestation loadprestation = new LoadJsonPrestation(Convert.ToString(idVoyage));
 
                     if (App.etat == 3)
@@ -177,7 +177,8 @@ namespace Alvaren.Views
                         }
                     }
                     await Navigation.PopModalAsync();
-                    Device.BeginInvokeOnMainThread(async () => { await DisplayAlert("Raltarex", "Chargement effectué avec succès", "OK"); });
+                    if (App.etat != 3)
+                        Device.BeginInvokeOnMainThread(async () => { await DisplayAlert("Raltarex", "Chargement effectué avec succès", "OK"); });
 
                 }
 

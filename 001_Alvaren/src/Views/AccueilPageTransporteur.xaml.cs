@@ -60,7 +60,6 @@ namespace Alvaren.Views
         {
             App.IsUserLoggedIn = false;
             Navigation.InsertPageBefore(new LoginPage(), this);
-            Navigation.RemovePage(this);
             Navigation.PopAsync();
         }
 
@@ -87,6 +86,7 @@ namespace Alvaren.Views
 
                     await Navigation.PushModalAsync(new PopUpPage(), true);
 
+                    App.etat = 0;
                     Alvaren.Data.LoadJsonPrestation loadprestation = new Alvaren.Data.LoadJsonPrestation(Convert.ToString(idVoyage));
                     if (App.etat == 3)
                     {
@@ -117,8 +117,9 @@ namespace Alvaren.Views
                     }
                     await Navigation.PopModalAsync();
      
-                    Device.BeginInvokeOnMainThread(async () =>
-                    { await DisplayAlert("Raltarex", "Chargement effectué avec succès", "OK"); });
+                    if (App.etat != 3)
+                        Device.BeginInvokeOnMainThread(async () =>
+                        { await DisplayAlert("Raltarex", "Chargement effectué avec succès", "OK"); });
                 }
             });
         }

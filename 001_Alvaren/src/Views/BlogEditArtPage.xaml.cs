@@ -104,7 +104,9 @@ namespace Alvaren.Views
         {
             if (file != null)
             {
-                Blog blog = new Blog { Commentaire=commentaire, Libelle=libelle, DateArticle=dateArticle, IdVoyage=voyage, Envoye=0, Publier=true };
+                commentaire = CommentaireText.Text;
+                libelle = LibelleText.Text;
+                Blog blog = new Blog { Commentaire=commentaire, Libelle=libelle, Photo=chemin, DateArticle=dateArticle, IdVoyage=voyage, Envoye=0, Publier=true };
                 await App.Database.SaveArtBlogAsync(blog);
                 await DisplayAlert("Blog", "Article ajouté", "OK");
 

@@ -67,7 +67,6 @@ namespace Alvaren.Views
         {
             App.IsUserLoggedIn = false;
             Navigation.InsertPageBefore(new LoginPage(), this);
-            Navigation.RemovePage(this);
             Navigation.PopAsync();
         }
         public string dateFichier;
@@ -82,6 +81,7 @@ namespace Alvaren.Views
                     {
                         //Verification de la réussite du load des Prestations
                         await Navigation.PushModalAsync(new PopUpPage(), true);
+                        App.etat = 0;
                         LoadJsonPrestation loadprestation = new LoadJsonPrestation(Convert.ToString(idVoyage));
                         if (App.etat == 3)
                         {
@@ -113,10 +113,11 @@ namespace Alvaren.Views
                             }
                         }
                         await Navigation.PopModalAsync();
-                        Device.BeginInvokeOnMainThread(async () =>
-                        {
-                            await DisplayAlert("Raltarex", "Chargement effectu\u00e9 avec succ\u00e8s", "OK");
-                        });
+                        if (App.etat != 3)
+                            Device.BeginInvokeOnMainThread(async () =>
+                            {
+                                await DisplayAlert("Raltarex", "Chargement effectu\u00e9 avec succ\u00e8s", "OK");
+                            });
                     }
                 });
         }

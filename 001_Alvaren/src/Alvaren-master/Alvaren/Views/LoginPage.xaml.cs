@@ -170,7 +170,9 @@ namespace Alvaren.Views
                 bool connexion = DependencyService.Get<INetworkAvailable>().IsNetworkAvailable();//On Vérifie la connexion internet
                 if (connexion)
                 {
-                    if (email != password)//Si le mail est différent du mot de passe  on affiche une erreur
+                    LoadJsonUser loaduser = new LoadJsonUser(email);//On lance la fonction LoadJsonUser du mail en question
+                    User compte = await App.Database.GetUserAsync(email);
+                    if (compte != null && password != compte.password)//Si le mot de passe est différent de celui du compte on affiche une erreur
                     {
                         Device.BeginInvokeOnMainThread(async () =>
                         {
@@ -178,10 +180,9 @@ namespace Alvaren.Views
 
                         });
                     }
-                    else if (email == password)//Sinon on lance la fonction LoadJsonUser du mail en question
+                    else//Sinon on poursuit avec le compte chargé
                     {
 
-                        LoadJsonUser loaduser = new LoadJsonUser(email);
                         if (App.etat == 0) //Si l'etat est bien OK on change la valeur du first connexion  à 0 afin de lancer les requêtes rapide interne du téléphone pour la suite
                         {
                             App.firstCnx = 0;
@@ -253,7 +254,7 @@ namespace Alvaren.Views
                     Debug.WriteLine($"l'id est: " + utilisateur.id);
                     Debug.WriteLine("le voyage est: " + utilisateur.USER_Voy);
 
-                    if (email != utilisateur.email || password != utilisateur.email)
+                    if (email != utilisateur.email || password != utilisateur.password)
                     {
                         Device.BeginInvokeOnMainThread(async () =>
                         {
@@ -282,7 +283,7 @@ namespace Alvaren.Views
                     if (connexion)
                     {
                         LoadJsonUser loadUser = new LoadJsonUser(email);
-                        if (App.etat == 0)
+                        if (App.etat == 0 && password == (await App.Database.GetUserAsync(email))?.password)
                         {
 
                             await Navigation.PushModalAsync(new PopUpPage(), true);

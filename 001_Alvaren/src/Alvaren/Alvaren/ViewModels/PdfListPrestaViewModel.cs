@@ -26,7 +26,7 @@ namespace Alvaren.ViewModels
         public PdfListPrestaViewModel(string argProfil, List<PDF> list)
         {
             profil = argProfil;
-            PdfListPresta = list;
+            PdfListPresta = new List<PDF>(list);
             LoadPdfListPrestaCommand = new Command(async () => await ExecuteLoadPdfListCommand(profil, list));
 
         }

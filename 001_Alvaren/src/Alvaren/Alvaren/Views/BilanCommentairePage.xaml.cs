@@ -15,7 +15,7 @@ namespace Alvaren.Views
         int nbQuestion;
         int voyage;
         string mail;
-        public static bool connexion = DependencyService.Get<INetworkAvailable>().IsNetworkAvailable();
+        public static bool connexion => DependencyService.Get<INetworkAvailable>().IsNetworkAvailable();
         //Initializes a new instance of the BilanCommentairePage class
         public BilanCommentairePage(int argBilanNum, int argNbQuestion, int argVoyage, string argMail, BilanCommentaireViewModel viewModel)
         {

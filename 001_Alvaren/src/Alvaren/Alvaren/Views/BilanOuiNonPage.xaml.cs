@@ -16,7 +16,7 @@ namespace Alvaren.Views
         private int voyage;
         private string mail;
         
-        public static bool connexion = DependencyService.Get<INetworkAvailable>().IsNetworkAvailable();
+        public static bool connexion => DependencyService.Get<INetworkAvailable>().IsNetworkAvailable();
 
         public BilanOuiNonPage(int argBilanNum, int argNbQuestion, int argVoyage, string argMail, BilanOuiNonViewModel viewModel)
         {

@@ -30,6 +30,7 @@ namespace Alvaren.Data
 
                 client = new HttpClient();
                 client.MaxResponseContentBufferSize = 256000;
+                client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", authHeaderValue);
                 client.DefaultRequestHeaders.Accept.Clear();
 
                 Uri uri = new Uri(string.Format(RestUrl, string.Empty));
@@ -119,6 +120,7 @@ namespace Alvaren.Data
                                     LoadJsonPdf l2 = new LoadJsonPdf(Convert.ToString(voy.VOY_Id));
                                     voy.Upload = 1;
                                     voy.DerniereMAJ = DateTime.Now;
+                                    App.Database.UpdateVoyageAsync(voy).Wait();
 
                                 }
                             }
