@@ -40,7 +40,7 @@ namespace Alvaren.Data
             }
             catch (Exception ex)
             {
-                App.etat = 3; //erreur
+                App.etat = erreur.erreur_serveur_SincroPrestations;
                 Debug.WriteLine("\t\t\t\tERROR {0}", ex.Message);
             }
         }

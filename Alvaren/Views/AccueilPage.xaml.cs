@@ -55,13 +55,13 @@ namespace Alvaren.Views
 
         async void Blog_Clicked(object sender, EventArgs e)
         {
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 await Navigation.PushModalAsync(new PopUpSyncPage(), true);
                 await Navigation.PushAsync(new BlogListArtPage(idVoyage,profil));
                 await Navigation.PopModalAsync();
             }
-            if(Device.RuntimePlatform== "iOS")
+            if(Device.RuntimePlatform == Device.iOS)
             {
                 await Navigation.PushAsync(new BlogListArtPage(idVoyage, profil));
             }
@@ -149,10 +149,10 @@ namespace Alvaren.Views
                 {
                    
                     await Navigation.PushModalAsync(new PopUpPage(),true);
-                    App.etat = 0;
+                    App.etat = erreur.sans;
                     LoadJsonPrestation loadprestation = new LoadJsonPrestation(Convert.ToString(idVoyage));
 
-                    if (App.etat == 3)
+                    if (App.etat == erreur.erreur_serveur_SincroPrestations)
                     {
                        
                         Device.BeginInvokeOnMainThread(async () => { await DisplayAlert("Erreur", "Erreur chargement. Merci de réessayer", "OK"); });
@@ -163,7 +163,7 @@ namespace Alvaren.Views
                        LoadJsonBilan loadBilan = new LoadJsonBilan(Convert.ToString(idVoyage));
                        LoadJsonBlog loadBlog = new LoadJsonBlog(Convert.ToString(idVoyage));
 
-                        if (App.etat == 3)
+                        if (App.etat == erreur.erreur_serveur_SincroPrestations)
                         {
                             Device.BeginInvokeOnMainThread(async () => { await DisplayAlert("Erreur", "Erreur chargement. Merci de réessayer", "OK"); });
                         }
@@ -177,7 +177,7 @@ namespace Alvaren.Views
                         }
                     }
                     await Navigation.PopModalAsync();
-                    if (App.etat != 3)
+                    if (App.etat != erreur.erreur_serveur_SincroPrestations)
                         Device.BeginInvokeOnMainThread(async () => { await DisplayAlert("Raltarex", "Chargement effectué avec succès", "OK"); });
 
                 }

@@ -81,24 +81,24 @@ namespace Alvaren.Views
                     {
                         //Verification de la réussite du load des Prestations
                         await Navigation.PushModalAsync(new PopUpPage(), true);
-                        App.etat = 0;
+                        App.etat = erreur.sans;
                         LoadJsonPrestation loadprestation = new LoadJsonPrestation(Convert.ToString(idVoyage));
-                        if (App.etat == 3)
+                        if (App.etat == erreur.erreur_serveur_SincroPrestations)
                         {
                             Device.BeginInvokeOnMainThread(async () =>
                             {
-                                await DisplayAlert("Erreur", "Erreur chargement. Merci de r\u00e9essayer" , "OK");
+                                await DisplayAlert("Erreur", "Erreur chargement. Merci de réessayer" , "OK");
                             });
                         }
                        
                         else
                         {
                             LoadJsonPdf loadpdf = new LoadJsonPdf(Convert.ToString(idVoyage));
-                            if (App.etat == 3)
+                            if (App.etat == erreur.erreur_serveur_SincroPrestations)
                             {
                                 Device.BeginInvokeOnMainThread(async () =>
                                 {
-                                    await DisplayAlert("Erreur", "Erreur chargement. Merci de r\u00e9essayer", "OK");
+                                    await DisplayAlert("Erreur", "Erreur chargement. Merci de réessayer", "OK");
                                 });
                             }
                             else
@@ -113,10 +113,10 @@ namespace Alvaren.Views
                             }
                         }
                         await Navigation.PopModalAsync();
-                        if (App.etat != 3)
+                        if (App.etat != erreur.erreur_serveur_SincroPrestations)
                             Device.BeginInvokeOnMainThread(async () =>
                             {
-                                await DisplayAlert("Raltarex", "Chargement effectu\u00e9 avec succ\u00e8s", "OK");
+                                await DisplayAlert("Raltarex", "Chargement effectué avec succès", "OK");
                             });
                     }
                 });

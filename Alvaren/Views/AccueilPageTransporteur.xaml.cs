@@ -86,9 +86,9 @@ namespace Alvaren.Views
 
                     await Navigation.PushModalAsync(new PopUpPage(), true);
 
-                    App.etat = 0;
+                    App.etat = Alvaren.Data.erreur.sans;
                     Alvaren.Data.LoadJsonPrestation loadprestation = new Alvaren.Data.LoadJsonPrestation(Convert.ToString(idVoyage));
-                    if (App.etat == 3)
+                    if (App.etat == Alvaren.Data.erreur.erreur_serveur_SincroPrestations)
                     {
                         Device.BeginInvokeOnMainThread(async () =>
                         { await DisplayAlert("Erreur", "Erreur chargement. Merci de réessayer", "OK");});
@@ -99,7 +99,7 @@ namespace Alvaren.Views
 
                         Alvaren.Data.LoadJsonPdf loadpdf = new Alvaren.Data.LoadJsonPdf(Convert.ToString(idVoyage));
 
-                        if (App.etat == 3)
+                        if (App.etat == Alvaren.Data.erreur.erreur_serveur_SincroPrestations)
                         {
                             Device.BeginInvokeOnMainThread(async () =>
                             { await DisplayAlert("Erreur", "Erreur chargement. Merci de réessayer", "OK"); });
@@ -117,7 +117,7 @@ namespace Alvaren.Views
                     }
                     await Navigation.PopModalAsync();
      
-                    if (App.etat != 3)
+                    if (App.etat != Alvaren.Data.erreur.erreur_serveur_SincroPrestations)
                         Device.BeginInvokeOnMainThread(async () =>
                         { await DisplayAlert("Raltarex", "Chargement effectué avec succès", "OK"); });
                 }

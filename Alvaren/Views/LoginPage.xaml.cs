@@ -59,13 +59,13 @@ namespace Alvaren.Views
         public async void ListeVoyVide(string email)
         {
             LoadJsonUser loaduser = new LoadJsonUser(email);
-            if (App.etat == 0)
+            if (App.etat == erreur.sans)
             {
                 await Navigation.PushModalAsync(new PopUpPage(), true);
                 LoadJsonVoyage loadvoyage = new LoadJsonVoyage(email);
                 await Navigation.PopModalAsync();
 
-                if (App.etat == 2)
+                if (App.etat == erreur.erreur_serveur_SincroJson)
                 {
                     Device.BeginInvokeOnMainThread(async () =>
                     {
@@ -73,7 +73,7 @@ namespace Alvaren.Views
 
                     });
                 }
-                if (App.etat == 3)
+                if (App.etat == erreur.erreur_serveur_SincroPrestations)
                 {
                     Device.BeginInvokeOnMainThread(async () =>                    {
 
@@ -89,7 +89,7 @@ namespace Alvaren.Views
         public async Task ListeVoyVideParent(string email)
         {
             LoadJsonUserParent loaduser = new LoadJsonUserParent(email);
-            if (App.etat == 0)
+            if (App.etat == erreur.sans)
             {
 
                 User utilisateur = await App.Database.GetUserAsync(email);
@@ -99,7 +99,7 @@ namespace Alvaren.Views
                     await Navigation.PushModalAsync(new PopUpPage(), true);
                     LoadJsonVoyageParent loadvoyage = new LoadJsonVoyageParent(email);
                     await Navigation.PopModalAsync();
-                    if (App.etat == 2)
+                    if (App.etat == erreur.erreur_serveur_SincroJson)
                     {
                         Device.BeginInvokeOnMainThread(async () =>
                         {
@@ -107,7 +107,7 @@ namespace Alvaren.Views
                             await DisplayAlert("Raltarex", "Vous n'avez pas de voyages disponibles, Veuillez contacter RALTAREX", "OK");
                         });
                     }
-                    if (App.etat == 3)
+                    if (App.etat == erreur.erreur_serveur_SincroPrestations)
                     {
                         Device.BeginInvokeOnMainThread(async () =>
                         {
@@ -123,7 +123,7 @@ namespace Alvaren.Views
                     await Navigation.PushModalAsync(new PopUpPage(), true);
                     LoadJsonVoyage loadvoyage = new LoadJsonVoyage(email);
                     await Navigation.PopModalAsync();
-                    if (App.etat == 2)
+                    if (App.etat == erreur.erreur_serveur_SincroJson)
                     {
                         Device.BeginInvokeOnMainThread(async () =>
                         {
@@ -131,7 +131,7 @@ namespace Alvaren.Views
                          await DisplayAlert("Raltarex", "Vous n'avez pas de voyages disponibles, Veuillez contacter RALTAREX", "OK");
                         });
                     }
-                    if (App.etat == 3)
+                    if (App.etat == erreur.erreur_serveur_SincroPrestations)
                     {
                         Device.BeginInvokeOnMainThread(async () =>
                         {
@@ -183,13 +183,13 @@ namespace Alvaren.Views
                     else//Sinon on poursuit avec le compte chargé
                     {
 
-                        if (App.etat == 0) //Si l'etat est bien OK on change la valeur du first connexion  à 0 afin de lancer les requêtes rapide interne du téléphone pour la suite
+                        if (App.etat == erreur.sans) //Si l'etat est bien OK on change la valeur du first connexion  à 0 afin de lancer les requêtes rapide interne du téléphone pour la suite
                         {
                             App.firstCnx = 0;
                             await Navigation.PushModalAsync(new PopUpPage(), true); //Lance PopUp de chargement
                             LoadJsonVoyage loadvoyage = new LoadJsonVoyage(email); //Lance la fonction pour charger les voyages
                             await Navigation.PopModalAsync();//Ferme le PopUp de chargement
-                            if (App.etat == 2) //Si etat return=2 on affiche un message d'erreur
+                            if (App.etat == erreur.erreur_serveur_SincroJson) //Si etat return=2 on affiche un message d'erreur
                             {
                                 Device.BeginInvokeOnMainThread(async () =>
                                 {
@@ -199,7 +199,7 @@ namespace Alvaren.Views
                                 });
 
                             }
-                            else if (App.etat == 3) //Sinon si etat return =3 on affiche un message d'erreur Erreur chargement
+                            else if (App.etat == erreur.erreur_serveur_SincroPrestations) //Sinon si etat return =3 on affiche un message d'erreur Erreur chargement
                             {
                                 Device.BeginInvokeOnMainThread(async () =>
                                 {
@@ -283,7 +283,7 @@ namespace Alvaren.Views
                     if (connexion)
                     {
                         LoadJsonUser loadUser = new LoadJsonUser(email);
-                        if (App.etat == 0 && password == (await App.Database.GetUserAsync(email))?.password)
+                        if (App.etat == erreur.sans && password == (await App.Database.GetUserAsync(email))?.password)
                         {
 
                             await Navigation.PushModalAsync(new PopUpPage(), true);
@@ -291,7 +291,7 @@ namespace Alvaren.Views
                                 LoadJsonVoyage loadvoyage = new LoadJsonVoyage(email);
                                 await Navigation.PopModalAsync();
 
-                                if (App.etat == 2)
+                                if (App.etat == erreur.erreur_serveur_SincroJson)
                                 {
                                     Device.BeginInvokeOnMainThread(async () =>
                                     {
@@ -368,7 +368,7 @@ namespace Alvaren.Views
                 if (connexion)
                 {
                     LoadJsonUserParent loaduser = new LoadJsonUserParent(email);
-                    if (App.etat == 0)
+                    if (App.etat == erreur.sans)
                     {
                         User utilisateur = await App.Database.GetUserAsync(email);
 
@@ -380,7 +380,7 @@ namespace Alvaren.Views
                                 await Navigation.PushModalAsync(new PopUpPage(), true);
                                 LoadJsonVoyageParent loadvoyage = new LoadJsonVoyageParent(email); //Lance la fonction pour charger les voyages
                                 await Navigation.PopModalAsync();
-                                if (App.etat == 2)
+                                if (App.etat == erreur.erreur_serveur_SincroJson)
                                 {
                                     Device.BeginInvokeOnMainThread(async () =>
                                     {
@@ -389,7 +389,7 @@ namespace Alvaren.Views
 
                                     });
                                 }
-                                else if (App.etat == 3)
+                                else if (App.etat == erreur.erreur_serveur_SincroPrestations)
                                 {
                                     Device.BeginInvokeOnMainThread(async () =>
                                     {
@@ -417,7 +417,7 @@ namespace Alvaren.Views
 
                                 LoadJsonVoyage loadvoyage = new LoadJsonVoyage(email); //Lance la fonction pour charger les voyages
                                 await Navigation.PopModalAsync();
-                                if (App.etat == 2)
+                                if (App.etat == erreur.erreur_serveur_SincroJson)
                                 {
                                     Device.BeginInvokeOnMainThread(async () =>
                                     {
@@ -426,7 +426,7 @@ namespace Alvaren.Views
 
                                     });
                                 }
-                                else if (App.etat == 3)
+                                else if (App.etat == erreur.erreur_serveur_SincroPrestations)
                                 {
                                     Device.BeginInvokeOnMainThread(async () =>
                                     {
@@ -520,7 +520,7 @@ namespace Alvaren.Views
                     if (connexion)
                     {
                         LoadJsonUserParent loaduser = new LoadJsonUserParent(email);
-                        if (App.etat == 0)
+                        if (App.etat == erreur.sans)
                         {
                             User user = await App.Database.GetUserAsync(email);
                             if ((email == user.email) && (password == user.USER_PwdP)) //Si le mot de passe du Voyage correpond au mot de passe du Parent
@@ -530,7 +530,7 @@ namespace Alvaren.Views
                                 LoadJsonVoyageParent loadvoyage = new LoadJsonVoyageParent(email);
                                 await Navigation.PopModalAsync();
 
-                                if (App.etat == 2)
+                                if (App.etat == erreur.erreur_serveur_SincroJson)
                                 {
                                     Device.BeginInvokeOnMainThread(async () =>
                                     {
@@ -539,7 +539,7 @@ namespace Alvaren.Views
 
                                     });
                                 }
-                                else if (App.etat == 3)
+                                else if (App.etat == erreur.erreur_serveur_SincroPrestations)
                                 {
                                     Device.BeginInvokeOnMainThread(async () =>
                                     {
@@ -567,7 +567,7 @@ namespace Alvaren.Views
                                 LoadJsonVoyage loadvoyage = new LoadJsonVoyage(email);
                                 await Navigation.PopModalAsync();
 
-                                if (App.etat == 2)
+                                if (App.etat == erreur.erreur_serveur_SincroJson)
                                 {
                                     Device.BeginInvokeOnMainThread(async () =>
                                     {
@@ -576,7 +576,7 @@ namespace Alvaren.Views
 
                                     });
                                 }
-                                else if (App.etat == 3)
+                                else if (App.etat == erreur.erreur_serveur_SincroPrestations)
                                 {
                                     Device.BeginInvokeOnMainThread(async () =>
                                     {
@@ -627,7 +627,7 @@ namespace Alvaren.Views
         public async void ConnexionAdmin()
         {
             profil = "admin";
-            if (email == "admin")
+            if (email == Alvaren.Data.Constants.AdminUser)
             {
                 if (email != Alvaren.Data.Constants.AdminUser || password != Alvaren.Data.Constants.AdminPwd)//Vérification que l'identifiant et le mot de passe admin sont corrects
                 {
@@ -641,7 +641,7 @@ namespace Alvaren.Views
                 }
             }
 
-            if (email == "raltarex")
+            if (email == Alvaren.Data.Constants.RaltarexUser)
             {
                 if (email != Alvaren.Data.Constants.RaltarexUser || password != Alvaren.Data.Constants.RaltarexPwd)//Vérification que l'identifiant et le mot de passe raltarex sont corrects
                 {
@@ -660,13 +660,13 @@ namespace Alvaren.Views
                 if (connexion)
                 {
                     LoadJsonUser loaduser = new LoadJsonUser(email);
-                    if (App.etat == 0)
+                    if (App.etat == erreur.sans)
                     {
                         await Navigation.PushModalAsync(new PopUpPage(), true);
                         LoadJsonVoyage loadvoyage = new LoadJsonVoyage(email);
                         await Navigation.PopModalAsync();
 
-                        if (App.etat == 2)
+                        if (App.etat == erreur.erreur_serveur_SincroJson)
                         {
                             Device.BeginInvokeOnMainThread(async () =>
                             {
@@ -675,7 +675,7 @@ namespace Alvaren.Views
 
                             });
                         }
-                        else if (App.etat == 3)
+                        else if (App.etat == erreur.erreur_serveur_SincroPrestations)
                         {
                             Device.BeginInvokeOnMainThread(async () =>
                             {
@@ -760,13 +760,13 @@ namespace Alvaren.Views
                     if (connexion)
                     {
                         LoadJsonUser loaduser = new LoadJsonUser(email);
-                        if (App.etat == 0)
+                        if (App.etat == erreur.sans)
                         {
                             await Navigation.PushModalAsync(new PopUpPage(), true);
                             LoadJsonVoyage loadvoyage = new LoadJsonVoyage(email);
                             await Navigation.PopModalAsync();
 
-                            if (App.etat == 2)
+                            if (App.etat == erreur.erreur_serveur_SincroJson)
                             {
                                 Device.BeginInvokeOnMainThread(async () =>
                                 {
@@ -841,7 +841,7 @@ namespace Alvaren.Views
                         await DisplayAlert("Erreur", "Vous devez saisir le nom d'utilisateur", "OK");
                     });
                 }
-                else if((email == "admin")||(email == "raltarex"))
+                else if((email == Constants.AdminUser)||(email == Constants.RaltarexUser))
                 {
                      ConnexionAdmin();
                 }

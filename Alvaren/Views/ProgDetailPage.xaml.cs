@@ -150,12 +150,12 @@ namespace Alvaren.Views
 
         string DevicePath()
         {
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 var iosPath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
                 return iosPath;
             }
-            else if (Device.RuntimePlatform == "Android")
+            else if (Device.RuntimePlatform == Device.Android)
             {
                 var androidPath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
                 return androidPath;
