@@ -196,10 +196,10 @@ namespace Alvaren.Views
                 await App.Database.UpdateBilanAsync(bilan);
 
                 // Get the next Item in bilan list
-                int numPrec = bilan.BILAN_Question_NumLocal + 1;
+                int numSuiv = bilan.BILAN_Question_NumLocal + 1;
                 int bilanNum = bilan.BILAN_Num;
                 int bilanVoy = bilan.BILAN_Voy;
-                BilanSuivQuestion = App.Database.GetBilanQuestionNumLocal(bilanVoy, numPrec).Result;
+                BilanSuivQuestion = App.Database.GetBilanQuestionNumLocal(bilanVoy, numSuiv).Result;
 
                 //Redirect to Bilan - type TBTM
                 if (BilanSuivQuestion.BILAN_Reponse_Type == 1)
@@ -246,7 +246,7 @@ namespace Alvaren.Views
             //envoi du bilan
             if (connexion == true)
             {
-                var loadbilan = new EnvoiJsonBilan(voyage);
+                var envoiBilan = new EnvoiJsonBilan(voyage);
 
                 if (EnvoiJsonBilan.envoy == true)
                 {

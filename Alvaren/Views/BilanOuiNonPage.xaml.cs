@@ -127,10 +127,10 @@ namespace Alvaren.Views
             }
             else
             {
-                int numPrec = (bilan.BILAN_Question_NumLocal) + 1;
+                int numSuiv = (bilan.BILAN_Question_NumLocal) + 1;
                 int bilanNum = bilan.BILAN_Num;
                 int bilanVoy = bilan.BILAN_Voy;
-                BilanSuivQuestion = await App.Database.GetBilanQuestionNumLocal(bilanVoy, numPrec);
+                BilanSuivQuestion = await App.Database.GetBilanQuestionNumLocal(bilanVoy, numSuiv);
                 if (BilanSuivQuestion.BILAN_Reponse_Type == 1)
                 {
                     await Navigation.PushAsync(new BilanTBTMPage(bilanNum, nbQuestion, voyage, mail, new BilanTBTMViewModel(BilanSuivQuestion)));
@@ -161,7 +161,7 @@ namespace Alvaren.Views
             await App.Database.UpdateBilanAsync(bilan);
             if (connexion)
             {
-                EnvoiJsonBilan loadbilan = new EnvoiJsonBilan(voyage);
+                EnvoiJsonBilan envoiBilan = new EnvoiJsonBilan(voyage);
                 if (EnvoiJsonBilan.envoy == true)
                 {
                     Bilan Bilan0 = new Bilan();

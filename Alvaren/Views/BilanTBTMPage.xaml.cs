@@ -172,12 +172,12 @@ namespace Alvaren.Views
             }
             else
             {
-                int numPrec = Bilan.BILAN_Question_NumLocal + 1;
+                int numSuiv = Bilan.BILAN_Question_NumLocal + 1;
 
                 int bilanNum = Bilan.BILAN_Num;
                 int bilanVoy = Bilan.BILAN_Voy;
 
-                BilanSuivQuestion = App.Database.GetBilanQuestionNumLocal(bilanVoy, numPrec).Result;
+                BilanSuivQuestion = App.Database.GetBilanQuestionNumLocal(bilanVoy, numSuiv).Result;
 
                 if (BilanSuivQuestion.BILAN_Reponse_Type == 1)
                 {
@@ -217,7 +217,7 @@ namespace Alvaren.Views
 
             if (connexion)
             {
-                Data.EnvoiJsonBilan loadbilan = new Data.EnvoiJsonBilan(voyage);
+                Data.EnvoiJsonBilan envoiBilan = new Data.EnvoiJsonBilan(voyage);
 
                 if (Data.EnvoiJsonBilan.envoy == true)
                 {
@@ -313,12 +313,12 @@ namespace Alvaren.Views
 
             else
             {
-                int numPrec = Bilan.BILAN_Question_NumLocal + 1;
+                int numSuiv = Bilan.BILAN_Question_NumLocal + 1;
 
                 int bilanNum = Bilan.BILAN_Num;
                 int bilanVoy = Bilan.BILAN_Voy;
 
-                BilanSuivQuestion = await App.Database.GetBilanQuestionNumLocal(bilanVoy, numPrec);
+                BilanSuivQuestion = await App.Database.GetBilanQuestionNumLocal(bilanVoy, numSuiv);
 
                 if (BilanSuivQuestion == null)
                 {

@@ -191,10 +191,10 @@ namespace Alvaren.Views
                 await App.Database.UpdateBilanAsync(bilan);
 
                 //On récupère la question suivante pour renvoyer sur sa page
-                int numPrec = (bilan.BILAN_Question_NumLocal + 1);
+                int numSuiv = (bilan.BILAN_Question_NumLocal + 1);
                 int bilanNum = bilan.BILAN_Num;
                 int bilanVoy = bilan.BILAN_Voy;
-                BilanSuivQuestion = App.Database.GetBilanQuestionNumLocal(bilanVoy, numPrec).Result;
+                BilanSuivQuestion = App.Database.GetBilanQuestionNumLocal(bilanVoy, numSuiv).Result;
 
                 if (BilanSuivQuestion.BILAN_Reponse_Type == 1)
                 {
@@ -238,7 +238,7 @@ namespace Alvaren.Views
             bool connexion = DependencyService.Get<INetworkAvailable>().IsNetworkAvailable();
             if (connexion)
             {
-                EnvoiJsonBilan loadbilan = new EnvoiJsonBilan(voyage);
+                EnvoiJsonBilan envoiBilan = new EnvoiJsonBilan(voyage);
                 if (EnvoiJsonBilan.envoy)
                 {
 

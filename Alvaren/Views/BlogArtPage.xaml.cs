@@ -79,7 +79,7 @@ namespace Alvaren.Views
                 if (postenvoi.Envoye == 0)
                 {
                     string datepubfr = "Publié le " + DateTime.Now.ToString("dd/MM/yyyy HH:mm");
-                    EnvoiJsonBlog loadblog = new EnvoiJsonBlog(postenvoi.ID, postenvoi.IdVoyage, postenvoi.Photo, postenvoi.NomFichier, datepubfr);
+                    EnvoiJsonBlog envoiBlog = new EnvoiJsonBlog(postenvoi.ID, postenvoi.IdVoyage, postenvoi.Photo, postenvoi.NomFichier, datepubfr);
                     if (EnvoiJsonBlog.envoy == 1)
                     {
                         PublierArticle.IsVisible = false;

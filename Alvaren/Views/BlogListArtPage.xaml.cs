@@ -37,7 +37,7 @@ namespace Alvaren.Views
             if (profil == "prof") { NouvelArticle.IsVisible = true; }
             else { NouvelArticle.IsVisible = false; }
 
-            LoadJsonBlog voyages = new LoadJsonBlog(Convert.ToString(voyage));
+            LoadJsonBlog loadBlog = new LoadJsonBlog(Convert.ToString(voyage));
             BindingContext = blogViewModel = new BlogViewModel(idvoyage, profil);
         }
 

@@ -16,13 +16,13 @@ namespace Alvaren.Views
         public int voyage;
         public string mail;
         public string profil;
-        DiversViewModel dateViewModel;
+        DiversViewModel viewModel;
 
         private string dateFichier;
         public DiversListPage(int idVoyage, string email, string argProfil, string argDateFichier)
         {
             InitializeComponent();
-            BindingContext = dateViewModel = new DiversViewModel(idVoyage);
+            BindingContext = viewModel = new DiversViewModel(idVoyage);
 
             voyage = idVoyage;
             mail = email;
@@ -46,8 +46,8 @@ namespace Alvaren.Views
         {
             base.OnAppearing();
 
-            if (dateViewModel.Divers.Count == 0)
-                dateViewModel.LoadDiversCommand.Execute(null);
+            if (viewModel.Divers.Count == 0)
+                viewModel.LoadDiversCommand.Execute(null);
         }
 
 

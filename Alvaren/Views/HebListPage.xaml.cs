@@ -13,7 +13,7 @@ namespace Alvaren.Views
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class HebListPage : ContentPage
 	{
-		HebergementViewModel dateViewModel;
+		HebergementViewModel viewModel;
 		public int voyage;
 		public IEnumerable<Prestation> list;
 		public List<Prestation> listP;
@@ -22,15 +22,15 @@ namespace Alvaren.Views
         public string profil;
         public string dateFichier;
 
-		public HebListPage(int idVoyage, string email, string argProfil, string argDateFicher)
+		public HebListPage(int idVoyage, string email, string argProfil, string argDateFichier)
 		{
 			compteur = 0;
 			InitializeComponent ();
-			BindingContext = dateViewModel = new HebergementViewModel(idVoyage);
+			BindingContext = viewModel = new HebergementViewModel(idVoyage);
 			this.voyage = idVoyage;
 			this.mail = email;
             this.profil = argProfil;
-            this.dateFichier = argDateFicher;
+            this.dateFichier = argDateFichier;
 		}
 
 		async void OnHebSelected(object sender, SelectedItemChangedEventArgs args)
@@ -38,11 +38,11 @@ namespace Alvaren.Views
             if (this.profil == "parent")
                 return;
 
-			var intProg = args.SelectedItem as Prestation;
-			if (intProg == null)
+			var prestation = args.SelectedItem as Prestation;
+			if (prestation == null)
 				return;
 
-			await Navigation.PushAsync(new ProgDetailPage(this.profil, new ProgDetailViewModel(intProg)));
+			await Navigation.PushAsync(new ProgDetailPage(this.profil, new ProgDetailViewModel(prestation)));
 
 			// Manually deselect item.
 			HebListView.SelectedItem = null;
@@ -52,8 +52,8 @@ namespace Alvaren.Views
 		{
 			base.OnAppearing();
 
-			if (dateViewModel.Heb.Count == 0)
-				dateViewModel.LoadHebCommand.Execute(null);
+			if (viewModel.Heb.Count == 0)
+				viewModel.LoadHebCommand.Execute(null);
 		}
 
 		void AccueilButtonClicked(object sender, EventArgs e)

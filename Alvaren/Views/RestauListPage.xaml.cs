@@ -12,7 +12,7 @@ namespace Alvaren.Views
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class RestauListPage : ContentPage
 	{
-		private RestauViewModel dateViewModel;
+		private RestauViewModel viewModel;
 		public int voyage;
 		public List<Prestation> list;
 		public int compteur;
@@ -24,7 +24,7 @@ namespace Alvaren.Views
 		{
 			compteur = 0;
 			InitializeComponent();
-			BindingContext = dateViewModel = new RestauViewModel(idVoyage);
+			BindingContext = viewModel = new RestauViewModel(idVoyage);
 			voyage = idVoyage;
 			mail = email;
 			profil = argProfil;
@@ -51,8 +51,8 @@ namespace Alvaren.Views
 		{
 			base.OnAppearing();
 
-			if (dateViewModel.Restau.Count == 0)
-				dateViewModel.LoadRestauCommand.Execute(null);
+			if (viewModel.Restau.Count == 0)
+				viewModel.LoadRestauCommand.Execute(null);
 		}
         #endregion
 

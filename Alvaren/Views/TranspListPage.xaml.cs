@@ -12,7 +12,7 @@ namespace Alvaren.Views
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class TranspListPage : ContentPage
 	{
-        private TransportsViewModel dateViewModel;
+        private TransportsViewModel viewModel;
 	    public int voyage;
         public List<Prestation> list;
         public int compteur;
@@ -25,7 +25,7 @@ namespace Alvaren.Views
             compteur = 0;
 			InitializeComponent ();
 
-            BindingContext = dateViewModel = new TransportsViewModel(idVoyage,etat) ;
+            BindingContext = viewModel = new TransportsViewModel(idVoyage,etat) ;
 
             voyage = idVoyage;
             mail = email;
@@ -52,8 +52,8 @@ namespace Alvaren.Views
         {
             base.OnAppearing();
 
-            if (dateViewModel.Transports.Count == 0)
-                dateViewModel.LoadTransportsCommand.Execute(null);
+            if (viewModel.Transports.Count == 0)
+                viewModel.LoadTransportsCommand.Execute(null);
         }
 
         void AccueilButtonClicked(object sender, EventArgs e)
