@@ -33,7 +33,7 @@ namespace Alvaren.Data
                 string result = task.Result;
                 if (result == null) return;
                 
-                System.Threading.Tasks.Task<int> vide = App.Database.DeleteItemAsyncBlog((int.Parse(voyage)));
+                App.Database.DeleteItemAsyncBlog((int.Parse(voyage)));
                 
                 RootobjectBl liste = JsonConvert.DeserializeObject<RootobjectBl>(result);
                 Blog[] b;
@@ -45,7 +45,7 @@ namespace Alvaren.Data
                     // download image
                     if (blog.NomFichier != "" && blog.NomFichier != null)
                     {
-                        LoadJsonBlogImage l3 = new LoadJsonBlogImage(blog.NomFichier, blog.IdVoyage);
+                        LoadJsonBlogImage loadImage = new LoadJsonBlogImage(blog.NomFichier, blog.IdVoyage);
                     }
                     App.Database.SaveArtBlogAsync(blog).Wait();
                     Debug.WriteLine($"bilan: {blog.ID} inséré avec le titre {blog.Libelle}");

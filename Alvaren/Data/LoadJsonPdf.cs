@@ -118,18 +118,15 @@ namespace Alvaren.Data
         {
             if (Device.RuntimePlatform == Device.iOS)
             {
-                string documentsPath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
-                return documentsPath;
+                return Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
             }
             else if (Device.RuntimePlatform == Device.Android)
             {
-                string documentsPath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
-                return documentsPath;
+                return Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
             }
             else
             {
-                string documentsPath = "";
-                return documentsPath;
+                return "";
             }
         }
     }

@@ -83,27 +83,22 @@ namespace Alvaren.Data
 
         public string UrlJson(String email)
         {
-            string url;
-
             if (email == Constants.AdminUser) 
             //mot de passe d'admin
             {
-                url = Constants.RestJsonAdmin + email + ".json";
-                return url;
+                return Constants.RestJsonAdmin + email + ".json";
             }
 
             else if (email == Constants.RaltarexUser)
             //Mot de passe d'astreinte
             {
-                url = Constants.RestJsonAdmin + "astreinte.json";
-                return url;
+                return Constants.RestJsonAdmin + "astreinte.json";
             }
 
             else
             // le nom d'utilisateur
             {
-                url = Constants.RestJsonUser + email + "_USR.json";
-                return url;
+                return Constants.RestJsonUser + email + "_USR.json";
             }
         }
 
@@ -117,13 +112,11 @@ namespace Alvaren.Data
                 HttpResponseMessage response = await client.GetAsync(uri);
                 if (response.IsSuccessStatusCode)
                 {
-                    string content = await response.Content.ReadAsStringAsync();
-                    return content;
+                    return await response.Content.ReadAsStringAsync();
                 }
                 else
                 {
-                    string content = "";
-                    return content;
+                    return "";
                 }
 
             }
@@ -131,8 +124,7 @@ namespace Alvaren.Data
             {
                 App.erreur = erreur.message_de_fin;
                 Debug.WriteLine(@"				ERROR {0}", ex.Message);
-                string content = "";
-                return content;
+                return "";
             }
         }
 

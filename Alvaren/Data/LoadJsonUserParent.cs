@@ -70,13 +70,11 @@ class LoadJsonUserParent
             HttpResponseMessage response = await client.GetAsync(uri);
             if (response.IsSuccessStatusCode)
             {
-                string content = await response.Content.ReadAsStringAsync();
-                return content;
+                return await response.Content.ReadAsStringAsync();
             }
             else
             {
-                string content = "";
-                return content;
+                return "";
             }
 
         }
@@ -84,8 +82,7 @@ class LoadJsonUserParent
         {
             App.erreur = erreur.message_de_fin;
             Debug.WriteLine(@"				ERROR {0}", ex.Message);
-            string content = "";
-            return content;
+            return "";
         }
     }
 

@@ -61,7 +61,7 @@ namespace Alvaren.Data
 
                                     Debug.WriteLine("date mise a jour : " + voy.updated_at);
                                     App.Database.SaveVoyageAsync(voy).Wait();
-                                    LoadJsonPrestation l1 = new LoadJsonPrestation(Convert.ToString(voy.VOY_Id));
+                                    LoadJsonPrestation loadprestation = new LoadJsonPrestation(Convert.ToString(voy.VOY_Id));
                                     voy.Upload = 1;
                                     voy.DerniereMAJ = DateTime.Now;
                                     App.Database.UpdateVoyageAsync(voy).Wait();

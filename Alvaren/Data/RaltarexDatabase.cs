@@ -139,7 +139,7 @@ namespace Alvaren.Data
         {
             if (prest.IFD_Num != 0)
             {
-                return database.InsertAsync(prest); ;//sauvegarder une prestation
+                return database.InsertAsync(prest);//sauvegarder une prestation
             }
             else
             {

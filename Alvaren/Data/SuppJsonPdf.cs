@@ -52,18 +52,15 @@ namespace Alvaren.Data
         {
             if (Device.RuntimePlatform == Device.iOS)
             {
-                string folderPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
-                return folderPath;
+                return System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
             }
             else if (Device.RuntimePlatform == Device.Android)
             {
-                string folderPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
-                return folderPath;
+                return System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
             }
             else
             {
-                string folderPath = "";
-                return folderPath;
+                return "";
             }
 
         }

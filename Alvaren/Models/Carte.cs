@@ -138,7 +138,7 @@ namespace Alvaren.Models
             stackLayout.Children.Add(slider);
             stackLayout.Children.Add(choix);
             Content = stackLayout;
-            ((Map)map).PropertyChanged += (sender, e) =>
+            map.PropertyChanged += (sender, e) =>
             {
                 System.Diagnostics.Debug.WriteLine(e.PropertyName + " just changed!");
                 if (e.PropertyName == "VisibleRegion" && map.VisibleRegion != null)

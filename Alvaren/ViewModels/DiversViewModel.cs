@@ -59,9 +59,8 @@ namespace Alvaren.ViewModels
         public async Task<IEnumerable<Prestation>> GetPrestTypeDivers(int idVoyage)
         {
             
-            List<Prestation> prestations = new List<Prestation>();
+            List<Prestation> prestations = await App.Database.GetPrestsVoyageAsync(idVoyage);
 
-            prestations = await App.Database.GetPrestsVoyageAsync(idVoyage);
 
             return await Task.FromResult(prestations.Where(arg => arg.IFD_Presta_Type == "DIV"));
         }

@@ -60,9 +60,8 @@ namespace Alvaren.ViewModels
         public async Task<IEnumerable<Prestation>> GetPrestTypeHeb(int idVoyage)
         {
             
-            List<Prestation> prestations = new List<Prestation>();
+            List<Prestation> prestations = await App.Database.GetPrestsVoyageAsync(idVoyage);
             
-            prestations = await App.Database.GetPrestsVoyageAsync(idVoyage);
 
             return await Task.FromResult(prestations.Where(arg => arg.IFD_Presta_Type == "HEB" || arg.IFD_Presta_Type == "COR" || arg.IFD_Presta_Type == "CEN" ));
         }

@@ -65,8 +65,7 @@ namespace Alvaren.ViewModels
 
         public async Task<IEnumerable<PDF>> GetPdfListAsync(string profil, string voyage)
         {
-            List<PDF> pdflist = new List<PDF>();
-            pdflist = App.Database.GetPdfListAsync(voyage).Result;
+            List<PDF> pdflist = App.Database.GetPdfListAsync(voyage).Result;
 
             if (profil == "prof") return await Task.FromResult(pdflist.Where(arg => arg.PDF_PrestaType == "VOY" && arg.PDF_VoyNum == voyage && arg.PDF_MasquerP == "Faux"));
             if (profil == "chauffeur") return await Task.FromResult(pdflist.Where(arg => arg.PDF_PrestaType == "VOY" && arg.PDF_VoyNum == voyage && arg.PDF_MasquerC == "Faux"));

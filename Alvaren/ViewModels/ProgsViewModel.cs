@@ -63,8 +63,7 @@ namespace Alvaren.ViewModels
 
         public async Task<IEnumerable<Prestation>> GetProgByDateAsync(DateTime date, int voyage)
         {
-            List<Prestation> programmes = new List<Prestation>();
-            programmes = App.Database.GetPrestsVoyageAsync(voyage).Result;
+            List<Prestation> programmes = App.Database.GetPrestsVoyageAsync(voyage).Result;
 
             return await Task.FromResult(programmes.Where(arg => arg.IFD_Date == date));
         }

@@ -59,7 +59,7 @@ namespace Alvaren.ViewModels
         public async Task<IEnumerable<Prestation>> GetPrestTypeTransport(int idVoyage, bool etat)
         {
 
-            List<Prestation> prestations = new List<Prestation>();
+            List<Prestation> prestations;
             DateTime DateDuJour = DateTime.Today;
             if (etat) 
             { 

@@ -56,7 +56,7 @@ namespace Alvaren.ViewModels
 		public async Task<IEnumerable<Prestation>> GetPrestTypeVisite(int idVoyage, bool etat)
 		{
             DateTime DateDuJour = DateTime.Today;
-            List<Prestation> prestations = new List<Prestation>();
+            List<Prestation> prestations;
             if (etat)
             {
                  prestations = await App.Database.GetPrestsVoyageAsync(idVoyage);

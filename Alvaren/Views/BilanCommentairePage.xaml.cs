@@ -72,10 +72,6 @@ namespace Alvaren.Views
         /// </summary>
         public int PrecedentExists()
         {
-            // Get Bilan
-            Alvaren.Models.Bilan bilan = new Alvaren.Models.Bilan();
-            bilan = viewModel.Bilan;
-
             // Check number of question
             if (viewModel.Bilan.BILAN_Question_NumLocal == 1)
             {
@@ -94,10 +90,6 @@ namespace Alvaren.Views
         /// </summary>
         public int SuivantExists()
         {
-            // Get Bilan
-            Alvaren.Models.Bilan bilan = new Alvaren.Models.Bilan();
-            bilan = viewModel.Bilan;
-
             // Check number of question
             if (viewModel.Bilan.BILAN_Question_NumLocal == nbQuestion)
             {
@@ -116,11 +108,8 @@ namespace Alvaren.Views
         /// </summary>
         private async void PrecButton(object sender, EventArgs e)
         {
-            Alvaren.Models.Bilan BilanPrecQuestion = new Alvaren.Models.Bilan();
-
             //Récupération de l'objet Bilan (question actuelle que nous souhaitons précédenter)
-            Alvaren.Models.Bilan bilan = new Alvaren.Models.Bilan();
-            bilan = viewModel.Bilan;
+            Alvaren.Models.Bilan bilan = viewModel.Bilan;
 
             // if the number of question is 0, then we are directed to the summary page
             if (bilan.BILAN_nbQuestion == 0)
@@ -139,7 +128,7 @@ namespace Alvaren.Views
                 int bilanNum = bilan.BILAN_Num;
                 int bilanVoy = bilan.BILAN_Voy;
 
-                BilanPrecQuestion = App.Database.GetBilanQuestionNumLocal(bilanVoy, numPrec).Result;
+                Alvaren.Models.Bilan BilanPrecQuestion = App.Database.GetBilanQuestionNumLocal(bilanVoy, numPrec).Result;
 
                 //Redirect to Bilan - type TBTM
                 if (BilanPrecQuestion.BILAN_Reponse_Type == 1)
@@ -177,11 +166,8 @@ namespace Alvaren.Views
         /// </summary>
         private async void SuivButton(object sender, EventArgs e)
         {
-            Alvaren.Models.Bilan BilanSuivQuestion = new Alvaren.Models.Bilan();
-
             //Récupération de l'objet Bilan (question actuelle que nous souhaitons suivrenter)
-            Alvaren.Models.Bilan bilan = new Alvaren.Models.Bilan();
-            bilan = viewModel.Bilan;
+            Alvaren.Models.Bilan bilan = viewModel.Bilan;
 
             // if the number of question is 0, then we are directed to the summary page
             if (bilan.BILAN_nbQuestion == 0)
@@ -199,7 +185,7 @@ namespace Alvaren.Views
                 int numSuiv = bilan.BILAN_Question_NumLocal + 1;
                 int bilanNum = bilan.BILAN_Num;
                 int bilanVoy = bilan.BILAN_Voy;
-                BilanSuivQuestion = App.Database.GetBilanQuestionNumLocal(bilanVoy, numSuiv).Result;
+                Alvaren.Models.Bilan BilanSuivQuestion = App.Database.GetBilanQuestionNumLocal(bilanVoy, numSuiv).Result;
 
                 //Redirect to Bilan - type TBTM
                 if (BilanSuivQuestion.BILAN_Reponse_Type == 1)
@@ -237,9 +223,8 @@ namespace Alvaren.Views
         private async void EnvoyerButton(object sender, EventArgs e)
         {
             // Update the bilan with the user answers
-            Alvaren.Models.Bilan bilan = new Alvaren.Models.Bilan();
+            Alvaren.Models.Bilan bilan = viewModel.Bilan;
 
-            bilan = viewModel.Bilan;
             bilan.BILAN_Reponse_Texte = comment.Text;
             await App.Database.UpdateBilanAsync(bilan);
 
@@ -251,8 +236,7 @@ namespace Alvaren.Views
                 if (EnvoiJsonBilan.envoy == true)
                 {
 
-                    Alvaren.Models.Bilan Bilan0 = new Alvaren.Models.Bilan();
-                    Bilan0 = App.Database.GetBilanQuestionNumLocal(voyage, 1).Result;
+                    Alvaren.Models.Bilan Bilan0 = App.Database.GetBilanQuestionNumLocal(voyage, 1).Result;
                     Bilan0.BILAN_Etat = 1;
                     await App.Database.UpdateBilanAsync(Bilan0);
 

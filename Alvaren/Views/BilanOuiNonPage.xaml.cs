@@ -50,8 +50,6 @@ namespace Alvaren.Views
 
         public int PrecedentExists()
         {
-            Bilan BilanPrecQuestion = new Bilan();
-            BilanPrecQuestion = viewModel.Bilan;
             if (viewModel.Bilan.BILAN_Question_NumLocal == 1)
             {
                 return 0;
@@ -64,8 +62,6 @@ namespace Alvaren.Views
 
         public int SuivantExists()
         {
-            Bilan BilanSuivQuestion = new Bilan();
-            BilanSuivQuestion = viewModel.Bilan;
             if (viewModel.Bilan.BILAN_Question_NumLocal == nbQuestion)
             {
                 return 0;
@@ -78,9 +74,7 @@ namespace Alvaren.Views
 
         async void PrecButton(object sender, EventArgs e)
         {
-            Bilan BilanPrecQuestion = new Bilan();
-            Bilan bilan = new Bilan();
-            bilan = viewModel.Bilan;
+            Bilan bilan = viewModel.Bilan;
             if (bilan.BILAN_nbQuestion == 0)
             {
                 Navigation.RemovePage(this);
@@ -91,7 +85,7 @@ namespace Alvaren.Views
                 int numPrec = (bilan.BILAN_Question_NumLocal) - 1;
                 int bilanNum = bilan.BILAN_Num;
                 int bilanVoy = bilan.BILAN_Voy;
-                BilanPrecQuestion = await App.Database.GetBilanQuestionNumLocal(bilanVoy, numPrec);
+                Bilan BilanPrecQuestion = await App.Database.GetBilanQuestionNumLocal(bilanVoy, numPrec);
                 if (BilanPrecQuestion.BILAN_Reponse_Type == 1)
                 {
                     await Navigation.PushAsync(new BilanTBTMPage(bilanNum, nbQuestion, voyage, mail, new BilanTBTMViewModel(BilanPrecQuestion)));
@@ -117,9 +111,7 @@ namespace Alvaren.Views
 
         async void SuivButton(object sender, EventArgs e)
         {
-            Bilan BilanSuivQuestion = new Bilan();
-            Bilan bilan = new Bilan();
-            bilan = viewModel.Bilan;
+            Bilan bilan = viewModel.Bilan;
             if (bilan.BILAN_nbQuestion == 0)
             {
                 Navigation.RemovePage(this);
@@ -130,7 +122,7 @@ namespace Alvaren.Views
                 int numSuiv = (bilan.BILAN_Question_NumLocal) + 1;
                 int bilanNum = bilan.BILAN_Num;
                 int bilanVoy = bilan.BILAN_Voy;
-                BilanSuivQuestion = await App.Database.GetBilanQuestionNumLocal(bilanVoy, numSuiv);
+                Bilan BilanSuivQuestion = await App.Database.GetBilanQuestionNumLocal(bilanVoy, numSuiv);
                 if (BilanSuivQuestion.BILAN_Reponse_Type == 1)
                 {
                     await Navigation.PushAsync(new BilanTBTMPage(bilanNum, nbQuestion, voyage, mail, new BilanTBTMViewModel(BilanSuivQuestion)));
@@ -156,16 +148,14 @@ namespace Alvaren.Views
 
         async void EnvoyerButton(object sender, EventArgs e)
         {
-            Bilan bilan = new Bilan();
-            bilan = viewModel.Bilan;
+            Bilan bilan = viewModel.Bilan;
             await App.Database.UpdateBilanAsync(bilan);
             if (connexion)
             {
                 EnvoiJsonBilan envoiBilan = new EnvoiJsonBilan(voyage);
                 if (EnvoiJsonBilan.envoy == true)
                 {
-                    Bilan Bilan0 = new Bilan();
-                    Bilan0 = await App.Database.GetBilanQuestionNumLocal(voyage, 1);
+                    Bilan Bilan0 = await App.Database.GetBilanQuestionNumLocal(voyage, 1);
                     Bilan0.BILAN_Etat = 1;
                     await App.Database.UpdateBilanAsync(Bilan0);
                     Device.BeginInvokeOnMainThread(async () => { await DisplayAlert("Raltarex", "Votre bilan a été envoyé. Votre aide et vos suggestions seront toujours les bienvenues", "OK"); });

@@ -85,9 +85,7 @@ namespace Alvaren.Views
         public int PrecedentExists()
         {
 
-            Bilan Question = new Bilan();
 
-            Question = viewModel.Bilan;
 
             if (viewModel.Bilan.BILAN_Question_NumLocal == 1)
                 return 0;
@@ -97,9 +95,7 @@ namespace Alvaren.Views
 
         public int SuivantExists()
         {
-            Bilan Question = new Bilan();
 
-            Question = viewModel.Bilan;
 
             if (viewModel.Bilan.BILAN_Question_NumLocal == nbQuestion)
                 return 0;
@@ -109,11 +105,8 @@ namespace Alvaren.Views
 
         async void PrecButton(object sender, System.EventArgs e)
         {
-            Bilan BilanPrecQuestion = new Bilan();
+            Bilan Bilan = viewModel.Bilan;
 
-            Bilan Bilan = new Bilan();
-
-            Bilan = viewModel.Bilan;
 
             if (Bilan.BILAN_nbQuestion == 0)
             {
@@ -127,7 +120,7 @@ namespace Alvaren.Views
                 int bilanNum = Bilan.BILAN_Num;
                 int bilanVoy = Bilan.BILAN_Voy;
 
-                BilanPrecQuestion = App.Database.GetBilanQuestionNumLocal(bilanVoy, numPrec).Result;
+                Bilan BilanPrecQuestion = App.Database.GetBilanQuestionNumLocal(bilanVoy, numPrec).Result;
 
 
                 if (BilanPrecQuestion.BILAN_Reponse_Type == 1)
@@ -159,11 +152,8 @@ namespace Alvaren.Views
 
         async void Suivant()
         {
-            Bilan BilanSuivQuestion = new Bilan();
+            Bilan Bilan = viewModel.Bilan;
 
-            Bilan Bilan = new Bilan();
-
-            Bilan = viewModel.Bilan;
 
             if (Bilan.BILAN_nbQuestion == 0)
             {
@@ -177,7 +167,7 @@ namespace Alvaren.Views
                 int bilanNum = Bilan.BILAN_Num;
                 int bilanVoy = Bilan.BILAN_Voy;
 
-                BilanSuivQuestion = App.Database.GetBilanQuestionNumLocal(bilanVoy, numSuiv).Result;
+                Bilan BilanSuivQuestion = App.Database.GetBilanQuestionNumLocal(bilanVoy, numSuiv).Result;
 
                 if (BilanSuivQuestion.BILAN_Reponse_Type == 1)
                 {
@@ -208,8 +198,7 @@ namespace Alvaren.Views
 
         async void EnvoyerButton(object sender, EventArgs e)
         {
-            Bilan bilan = new Bilan();
-            bilan = viewModel.Bilan;
+            Bilan bilan = viewModel.Bilan;
                 
             await App.Database.UpdateBilanAsync(bilan);
 
@@ -222,8 +211,7 @@ namespace Alvaren.Views
                 if (Data.EnvoiJsonBilan.envoy == true)
                 {
 
-                    Bilan Bilan0 = new Bilan();
-                    Bilan0 = App.Database.GetBilanQuestionNumLocal(voyage, 1).Result;
+                    Bilan Bilan0 = App.Database.GetBilanQuestionNumLocal(voyage, 1).Result;
                     Bilan0.BILAN_Etat = 1;
 
                     await App.Database.UpdateBilanAsync(Bilan0);
@@ -299,11 +287,8 @@ namespace Alvaren.Views
 
         async void SuivButton(object sender, EventArgs e)
         {
-            Bilan BilanSuivQuestion = new Bilan();
+            Bilan Bilan = viewModel.Bilan;
 
-            Bilan Bilan = new Bilan();
-
-            Bilan = viewModel.Bilan;
 
             if (Bilan.BILAN_nbQuestion == 0)
             {
@@ -318,7 +303,7 @@ namespace Alvaren.Views
                 int bilanNum = Bilan.BILAN_Num;
                 int bilanVoy = Bilan.BILAN_Voy;
 
-                BilanSuivQuestion = await App.Database.GetBilanQuestionNumLocal(bilanVoy, numSuiv);
+                Bilan BilanSuivQuestion = await App.Database.GetBilanQuestionNumLocal(bilanVoy, numSuiv);
 
                 if (BilanSuivQuestion == null)
                 {

@@ -70,8 +70,6 @@ namespace Alvaren.Views
 
         public int PrecedentExists()
         {
-            Bilan bilan = new Bilan();
-            bilan = viewModel.Bilan;
 
             if (viewModel.Bilan.BILAN_Question_NumLocal == 1)
             {
@@ -87,8 +85,6 @@ namespace Alvaren.Views
 
         public int SuivantExists()
         {
-            Bilan bilan = new Bilan();
-            bilan = viewModel.Bilan;
 
             if (viewModel.Bilan.BILAN_Question_NumLocal == nbQuestion)
             {
@@ -109,9 +105,7 @@ namespace Alvaren.Views
         {
 
             //REMPLISSAGE DES PARAMETRES DE LA PAGE
-            Bilan BilanPrecQuestion = new Bilan();
-            Bilan bilan = new Bilan();
-            bilan = viewModel.Bilan;
+            Bilan bilan = viewModel.Bilan;
 
             //CAS OU PAGE DEBUT
             if (bilan.BILAN_nbQuestion == 0)
@@ -132,7 +126,7 @@ namespace Alvaren.Views
                 int numPrec = (bilan.BILAN_Question_NumLocal - 1);
                 int bilanNum = bilan.BILAN_Num;
                 int bilanVoy = bilan.BILAN_Voy;
-                BilanPrecQuestion = App.Database.GetBilanQuestionNumLocal(bilanVoy, numPrec).Result;
+                Bilan BilanPrecQuestion = App.Database.GetBilanQuestionNumLocal(bilanVoy, numPrec).Result;
 
                 if (BilanPrecQuestion.BILAN_Reponse_Type == 1)
                 {
@@ -171,9 +165,7 @@ namespace Alvaren.Views
 
 
             //REMPLISSAGE DES PARAMETRES DE LA PAGE
-            Bilan BilanSuivQuestion = new Bilan();
-            Bilan bilan = new Bilan();
-            bilan = viewModel.Bilan;
+            Bilan bilan = viewModel.Bilan;
 
             //CAS OU PAGE DEBUT
             if (bilan.BILAN_nbQuestion == 0)
@@ -194,7 +186,7 @@ namespace Alvaren.Views
                 int numSuiv = (bilan.BILAN_Question_NumLocal + 1);
                 int bilanNum = bilan.BILAN_Num;
                 int bilanVoy = bilan.BILAN_Voy;
-                BilanSuivQuestion = App.Database.GetBilanQuestionNumLocal(bilanVoy, numSuiv).Result;
+                Bilan BilanSuivQuestion = App.Database.GetBilanQuestionNumLocal(bilanVoy, numSuiv).Result;
 
                 if (BilanSuivQuestion.BILAN_Reponse_Type == 1)
                 {
@@ -230,8 +222,7 @@ namespace Alvaren.Views
         async void EnvoyerButton(object sender, EventArgs e)
         {
             //MAJ Table BILAN pour la question actuelle
-            Bilan bilan = new Bilan();
-            bilan = viewModel.Bilan;
+            Bilan bilan = viewModel.Bilan;
             bilan.BILAN_Reponse_Texte = texte.Text;
             await App.Database.UpdateBilanAsync(bilan);
 
@@ -242,8 +233,7 @@ namespace Alvaren.Views
                 if (EnvoiJsonBilan.envoy)
                 {
 
-                    Bilan Bilan0 = new Bilan();
-                    Bilan0 = App.Database.GetBilanQuestionNumLocal(voyage, 1).Result;
+                    Bilan Bilan0 = App.Database.GetBilanQuestionNumLocal(voyage, 1).Result;
                     Bilan0.BILAN_Etat = 1;
                     await App.Database.UpdateBilanAsync(Bilan0);
 

@@ -30,7 +30,6 @@ namespace Alvaren.Views
         /// </summary>
         public BlogListArtPage(int idvoyage, string argProfil)
         {
-            var network = DependencyService.Get<INetworkAvailable>().IsNetworkAvailable();
             InitializeComponent();
             voyage = idvoyage;
             profil = argProfil;

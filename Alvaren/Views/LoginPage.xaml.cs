@@ -824,7 +824,6 @@ namespace Alvaren.Views
 
 
 
-            bool s = DependencyService.Get<INetworkAvailable>().IsNetworkAvailable();
             if(App.erreur==0)//Si le téléphone n'a jamais eu de connexion
             {
                 Device.BeginInvokeOnMainThread(async () =>

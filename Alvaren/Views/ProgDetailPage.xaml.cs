@@ -62,10 +62,6 @@ namespace Alvaren.Views
             voyPrestaNum = viewModel.Prestation.IFD_VoyPrestaNum;
             if (idPrestation > 0)
             {
-                Prestation laPresta = new Prestation();
-                PDF laPdf = new PDF();
-
-                laPresta = viewModel.Prestation;
 
                 if (profil == "prof")
                     ListPdf = App.Database.GetPdfAsyncProf(contexte, voyPrestaNum, "Faux").Result;
@@ -77,7 +73,7 @@ namespace Alvaren.Views
                 {
                     if (ListPdf.Count == 1)
                     {
-                        laPdf = ListPdf.FirstOrDefault();
+                        PDF laPdf = ListPdf.FirstOrDefault();
                         if (laPdf.PDF_NomFichier != "")
                         {
                             var path = DevicePath();
@@ -108,9 +104,7 @@ namespace Alvaren.Views
         {
             voyPrestaNum = viewModel.Prestation.IFD_VoyPrestaNum;
             contexte = viewModel.Prestation.IFD_VoyPrestaContexte;
-            Prestation laPresta = new Prestation();
 
-            laPresta = viewModel.Prestation;
 
             if (profil == "prof")
             {
@@ -152,18 +146,15 @@ namespace Alvaren.Views
         {
             if (Device.RuntimePlatform == Device.iOS)
             {
-                var iosPath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
-                return iosPath;
+                return Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
             }
             else if (Device.RuntimePlatform == Device.Android)
             {
-                var androidPath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
-                return androidPath;
+                return Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
             }
             else
             {
-                var path = "";
-                return path;
+                return "";
             }
         }
 
