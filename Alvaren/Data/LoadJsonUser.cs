@@ -39,11 +39,11 @@ namespace Alvaren.Data
 
                     foreach (User user in u)
                     {
-                        Task<User> utilisn = App.Database.GetUserAsync(user.email);
-                        if(utilisn.Result != null)
+                        Task<User> requete = App.Database.GetUserAsync(user.email);
+                        if(requete.Result != null)
                         //c'est l'utilisateur parent qui met a jour
                         {
-                            User util = utilisn.Result;
+                            User util = requete.Result;
                             Debug.WriteLine("l'id actuel est: "+ util.id);
                             Debug.WriteLine("le voyage actuel est: " + util.USER_Voy);
                             Debug.WriteLine("le voyage nouveau est: " + user.USER_Voy);

@@ -38,11 +38,11 @@ class LoadJsonUserParent
 
                 foreach (User user in u)
                 {
-                    Task<User> utilisn = App.Database.GetUserAsync(user.email);
-                    if (utilisn.Result != null)
+                    Task<User> requete = App.Database.GetUserAsync(user.email);
+                    if (requete.Result != null)
                     //c'est l'utilisateur parent qui met a jour
                     {
-                        User suppr = utilisn.Result;
+                        User suppr = requete.Result;
                         App.Database.DeleteUserAsync(suppr).Wait();
                     }
                     //c'est tout nouveau

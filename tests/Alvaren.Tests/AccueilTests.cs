@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Alvaren.Tests
 {
-    // Jobs 6, 7 and 13: the update notice of the Accueil pages, the trip's map, Météo and Traducteur.
+    // The update notice of the Accueil pages, the trip's map, Météo and Traducteur.
     public class AccueilTests : Banc
     {
         const string Notice = "Cliquez ici pour obtenir les mises à jour.";

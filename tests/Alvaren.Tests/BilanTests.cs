@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Alvaren.Tests
 {
-    // Job 11: the bilan of a teacher's trip; job 15: the driver's Bilan and Blog.
+    // The bilan of a teacher's trip; the driver's Bilan and Blog.
     public class BilanTests : Banc
     {
         [Fact]

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Alvaren.Tests
 {
-    // Job 12: the trip's blog, its articles from the server and the teacher's new ones.
+    // The trip's blog, its articles from the server and the teacher's new ones.
     public class BlogTests : Banc
     {
         static string Documents => Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Alvaren.Tests
 {
-    // Jobs 1 to 5: the start, the logins of each profile, the trip list.
+    // The start, the logins of each profile, the trip list.
     public class ConnexionTests : Banc
     {
         [Fact]

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Alvaren.Tests
 {
-    // Job 10: the trip's documents by profile, the PDF page, the documents folder of LoadJsonPdf.
+    // The trip's documents by profile, the PDF page, the documents folder of LoadJsonPdf.
     public class DocumentsTests : Banc
     {
         [Fact]

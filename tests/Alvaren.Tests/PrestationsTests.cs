@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Alvaren.Tests
 {
-    // Job 9: the lists of each type of prestation, their detail, their map and the way back home.
+    // The lists of each type of prestation, their detail, their map and the way back home.
     public class PrestationsTests : Banc
     {
         [Fact]

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Alvaren.Tests
 {
-    // Job 8: the programme's dates, a date's prestations, the detail with its map and documents.
+    // The programme's dates, a date's prestations, the detail with its map and documents.
     public class ProgrammeTests : Banc
     {
         [Fact]
