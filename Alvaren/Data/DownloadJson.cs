@@ -21,7 +21,7 @@ namespace Alvaren.Data
 
         public List<Voyage> Voyages { get; private set; }
 
-        string RestUrl = "http://developer.xamarin.com:8081/api/todoitems";
+        string RestUrl = "http://developer.xamarin.com:8081/api/todoitems/{0}";
 
         public DownloadJson()
         {
@@ -52,6 +52,7 @@ namespace Alvaren.Data
             }
             catch (Exception ex)
             {
+                App.etat = erreur.erreur_serveur_SincroJson;
                 Debug.WriteLine(@"ERROR {0}", ex.Message);
             }
 
@@ -81,10 +82,15 @@ namespace Alvaren.Data
                 {
                     Debug.WriteLine(@"Voyage successfully saved.");
                 }
+                else
+                {
+                    App.etat = erreur.erreur_serveur_SincroJson;
+                }
 
             }
             catch (Exception ex)
             {
+                App.etat = erreur.erreur_serveur_SincroJson;
                 Debug.WriteLine(@"ERROR {0}", ex.Message);
             }
         }

@@ -33,7 +33,7 @@ namespace Alvaren.Data
                 string result = task.Result;
                 if (result == null) return;
                 
-                App.Database.DeleteItemAsyncBlog((int.Parse(voyage)));
+                App.Database.DeleteItemAsyncBlog((int.Parse(voyage))).Wait();
                 
                 RootobjectBl liste = JsonConvert.DeserializeObject<RootobjectBl>(result);
                 Blog[] b;

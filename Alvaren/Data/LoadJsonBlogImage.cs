@@ -40,6 +40,7 @@ namespace Alvaren.Data
                     }
                     catch (Exception ex)
                     {
+                        App.etat = erreur.erreur_serveur_SincroPrestations;
                         do
                         {
                             Console.WriteLine(ex.Message);

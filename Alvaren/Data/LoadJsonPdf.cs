@@ -86,6 +86,8 @@ namespace Alvaren.Data
                                     Console.WriteLine(ex.Message);
                                     ex = ex.InnerException;
                                 } while (ex != null);
+                                App.etat = erreur.erreur_serveur_SincroPrestations;
+                                continue;
                             }
                         }
 

@@ -10,7 +10,7 @@ namespace Alvaren.Data
         {
             try
             {
-                App.Database.DeleteItemAsyncBilan((int.Parse(voyage)));
+                App.Database.DeleteItemAsyncBilan((int.Parse(voyage))).Wait();
             }
 
             catch (Exception ex)

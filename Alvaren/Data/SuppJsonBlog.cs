@@ -36,7 +36,7 @@ namespace Alvaren.Data
                 }
 
                 //Supprimer les informations à partir du voyage
-                App.Database.DeleteItemAsyncBlog(int.Parse(voyage));
+                App.Database.DeleteItemAsyncBlog(int.Parse(voyage)).Wait();
             }
             catch (Exception ex)
             {

@@ -38,7 +38,7 @@ namespace Alvaren.Data
 
                 }
 
-                App.Database.DeleteItemAsyncPdf(int.Parse(voyage));
+                App.Database.DeleteItemAsyncPdf(int.Parse(voyage)).Wait();
             }
             catch (Exception ex)
             {

@@ -11,7 +11,7 @@ namespace Alvaren.Data
         {
             try
             {
-                App.Database.DeleteItemAsyncPrestation(int.Parse(voyage));
+                App.Database.DeleteItemAsyncPrestation(int.Parse(voyage)).Wait();
             }
             catch (Exception ex)
             {

@@ -153,7 +153,7 @@ namespace Alvaren.Models
         {
             double theta = lon1 - lon2;
             double dist = Math.Sin(Deg2rad(lat1)) * Math.Sin(Deg2rad(lat2)) + Math.Cos(Deg2rad(lat1)) * Math.Cos(Deg2rad(lat2)) * Math.Cos(Deg2rad(theta));
-            dist = Math.Acos(dist);
+            dist = Math.Acos(Math.Min(dist, 1));
             dist = Rad2deg(dist);
             dist = dist * 60 * 1.1515;
             if (unit == 'K')
@@ -186,7 +186,7 @@ namespace Alvaren.Models
 
             if (compteur > 1)
             {
-                distance = CalculDistance(latitude.Max(), longitude.Max(), latitude.Min(), longitude.Min(), 'N');
+                distance = CalculDistance(latitude.Max(), longitude.Max(), latitude.Min(), longitude.Min(), 'M');
             }
 
 

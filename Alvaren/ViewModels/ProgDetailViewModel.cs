@@ -17,6 +17,7 @@ namespace Alvaren.ViewModels
         public ProgDetailViewModel(Prestation prestation = null)
         {
             Title = prestation?.IFD_PrestaTitre;
+            if (prestation == null) return;
 
             if (prestation.IFD_PrestaComm != null && prestation.IFD_PrestaComm != "") { htmlText += prestation.IFD_PrestaComm + "\n"; }
             if (prestation.IFD_Texte != null && prestation.IFD_Texte != "") { htmlText += prestation.IFD_Texte.Replace("\\", string.Empty) + "\n"; } else { htmlText += ""; }

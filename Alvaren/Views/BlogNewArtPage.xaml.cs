@@ -123,7 +123,7 @@ namespace Alvaren.Views
 
         async void Save_Clicked(object sender, EventArgs e)
         {
-            Blog blog = App.Database.GetBlogAsync(idBlog).Result;
+            Blog blog = await App.Database.GetBlogAsync(idBlog);
             this.titre = blog.Libelle;
             if (file != null)
             {

@@ -74,7 +74,7 @@ namespace Alvaren.Views
             Task<List<Prestation>> prestations = App.Database.GetPrestsVoyageAsync(voyage);
             if (prestations != null)
             {
-                listP = prestations.Result;
+                listP = await prestations;
 
                 foreach (Prestation presta in listP)
                 {

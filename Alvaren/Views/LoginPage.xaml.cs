@@ -741,14 +741,18 @@ namespace Alvaren.Views
                     {
                         App.IsUserLoggedIn = true;
                         await Navigation.PushModalAsync(new PopUpPage(), true);
+                        App.etat = erreur.sans;
                         LoadJsonVoyage loadvoyage = new LoadJsonVoyage(email);
                         await Navigation.PopModalAsync();
-                        Device.BeginInvokeOnMainThread(async () =>
-                        {
+                        if (App.etat == erreur.erreur_serveur_SincroJson)
+                            Device.BeginInvokeOnMainThread(async () => { await DisplayAlert("Erreur", "Erreur chargement, Veuillez réessayer ultérieurement", "OK"); });
+                        else
+                            Device.BeginInvokeOnMainThread(async () =>
+                            {
 
-                          await DisplayAlert("Raltarex", "Chargement effectué avec succès", "OK");
+                              await DisplayAlert("Raltarex", "Chargement effectué avec succès", "OK");
 
-                        });
+                            });
                         await Navigation.PushAsync(new VoyagePage(email, profil));
                         Navigation.RemovePage(this);
                     }
@@ -773,6 +777,13 @@ namespace Alvaren.Views
 
                                     await DisplayAlert("Raltarex", "Vous n'avez pas de voyages disponibles, Veuillez contacter RALTAREX", "OK");
 
+                                });
+                            }
+                            else if (App.etat == erreur.erreur_serveur_SincroPrestations)
+                            {
+                                Device.BeginInvokeOnMainThread(async () =>
+                                {
+                                    await DisplayAlert("Erreur", "Erreur chargement, Veuillez réessayer ultérieurement", "OK");
                                 });
                             }
                             else

@@ -73,7 +73,7 @@ namespace Alvaren.Views
 			var prestations = App.Database.GetPrestsVoyageAsync(this.voyage);
             if (prestations != null)
             {
-                list = prestations.Result;
+                list = await prestations;
                 foreach (var prestation in list)
                 {
                     if (prestation.IFD_GPS_Lat != null && prestation.IFD_GPS_Long != null && prestation.IFD_GPS_Lat != "NULL" && prestation.IFD_GPS_Long != "NULL"

@@ -39,6 +39,29 @@ namespace Alvaren.Tests
         }
 
         [Fact]
+        public void MiseAJourSansUnDocumentOuUnePhotoEchoue()
+        {
+            Voyage("prof@ecole.fr", "prof@ecole.fr", "ALV2027-01");
+            Ecran.Tap("Se deconnecter");
+            DateServeur(101, "2026-11-20 10:00:00", "2026-12-01 09:00:00");
+            Voyage("prof@ecole.fr", "prof@ecole.fr", "ALV2027-01");
+            string pdf = Path.Combine(Donnees, "pdf", "101", "101_programme.pdf");
+            File.Move(pdf, pdf + ".bak");
+            Ecran.Tap(Notice);
+            Assert.Equal("Des mises à jour du voyage sont disponibles, souhaitez vous les effectuer?\nErreur chargement. Merci de réessayer\n", Alertes());
+            Ecran.Tap("Documents Utiles");
+            Assert.DoesNotContain("Programme du séjour", Ecrit);
+            Ecran.Back();
+
+            File.Move(pdf + ".bak", pdf);
+            string photo = Path.Combine(Donnees, "blog", "101", "101_arrivee.png");
+            File.Move(photo, photo + ".bak");
+            Ecran.Tap(Notice);
+            Assert.Equal("Des mises à jour du voyage sont disponibles, souhaitez vous les effectuer?\nErreur chargement. Merci de réessayer\n", Alertes());
+            Assert.Equal("2026-11-20 10:00:00", DateStockee(101));
+        }
+
+        [Fact]
         public void PasDeNoticeQuandLaDateEstLaMeme()
         {
             Voyage("prof@ecole.fr", "prof@ecole.fr", "ALV2027-01");
@@ -95,7 +118,7 @@ namespace Alvaren.Tests
             Assert.Equal(10, carte.Split('\n').Count(l => l.Contains("Repère :")));
             Assert.Contains("Repère : Visite du Mémorial de Caen (49.1973, -0.3838)", carte);
             Assert.DoesNotContain("Crêperie du port", carte); // sans coordonnées
-            Assert.Contains("Région : centre (49.1255, 0.37892)", carte); // moyenne des repères
+            Assert.Contains("Région : centre (49.1255, 0.37892), 4.2931° x 6.5603°", carte); // moyenne des repères, rayon de 148,5 miles
 
             Ecran.Tap("Hybride");
             Assert.Contains("Carte (Hybrid)", Ecrit);

@@ -100,6 +100,24 @@ namespace Alvaren.Tests
         }
 
         [Fact]
+        public void AdminSansListeDesVoyagesVoitLErreur()
+        {
+            // A phone with a stored teacher: the admin account is not yet stored, then it is.
+            Connexion("prof@ecole.fr", "prof@ecole.fr");
+            Alertes();
+            Redemarrer();
+            string voyages = Path.Combine(Donnees, "json", "admin", "VOY.json");
+            File.Move(voyages, voyages + ".bak");
+            Connexion(Constants.AdminUser, Constants.AdminPwd);
+            Assert.Equal("Vous n'avez pas de voyages disponibles, Veuillez contacter RALTAREX\n", Alertes());
+            Assert.IsType<LoginPage>(Ecran.Page);
+            Redemarrer();
+            Connexion(Constants.AdminUser, Constants.AdminPwd);
+            Assert.Equal("Erreur chargement, Veuillez réessayer ultérieurement\n", Alertes());
+            Assert.Contains("ALV2027-01", Ecrit);
+        }
+
+        [Fact]
         public void SansVoyageOuvrePasDeVoyagePage()
         {
             Connexion("sansvoyage@ecole.fr", "sansvoyage@ecole.fr");

@@ -99,6 +99,18 @@ namespace Alvaren.Tests
         }
 
         [Fact]
+        public void CarteDePointsConfondus()
+        {
+            foreach (int transport in new[] { 3, 13 })
+                Prestation(transport, p => { p["IFD_GPS_Lat"] = "48.4088"; p["IFD_GPS_Long"] = "2.3447"; });
+            Voyage("prof@ecole.fr", "prof@ecole.fr", "ALV2027-01");
+            Ecran.Tap("Prestations");
+            Ecran.Tap("Transports");
+            Ecran.Tap("Carte.png");
+            Assert.Contains("Région : centre (48.4088, 2.3447), 0° x 0°", Ecrit);
+        }
+
+        [Fact]
         public void LesPrestationsPasseesRestentSaufAvecLeFiltreDuJour()
         {
             string hier = DateTime.Today.AddDays(-1).ToString("s"), aujourdhui = DateTime.Today.ToString("s");
