@@ -104,6 +104,7 @@ namespace Alvaren.Data
                 App.etat = erreur.erreur_serveur_SincroPrestations;
                 Debug.WriteLine(@"				ERROR {0}", ex.Message);
             }
+            client.Dispose();
         }
 
         private static bool IsUnderFolder(string baseDir, string path)

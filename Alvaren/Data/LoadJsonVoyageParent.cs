@@ -74,6 +74,7 @@ namespace Alvaren.Data
                             App.etat = erreur.erreur_serveur_SincroJson;
                             Debug.WriteLine(@" ERROR {0}", ex.Message);
                         }
+                        client.Dispose();
 
                     }
                 }//fin voy ne null

@@ -114,8 +114,9 @@ namespace Alvaren.Views
             });
 
             using (MemoryStream memoryStream = new MemoryStream())
+            using (Stream photo = file.GetStream())
             {
-                file.GetStream().CopyTo(memoryStream);
+                photo.CopyTo(memoryStream);
                 ImageBytes = memoryStream.ToArray();
             }
 
