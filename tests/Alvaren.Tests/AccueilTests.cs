@@ -41,10 +41,10 @@ namespace Alvaren.Tests
         [Fact]
         public void MiseAJourSansUnDocumentOuUnePhotoEchoue()
         {
-            Voyage("prof@ecole.fr", "prof@ecole.fr", "ALV2027-01");
-            Ecran.Tap("Se deconnecter");
+            Connexion("prof@ecole.fr", "prof@ecole.fr");
+            Alertes();
             DateServeur(101, "2026-11-20 10:00:00", "2026-12-01 09:00:00");
-            Voyage("prof@ecole.fr", "prof@ecole.fr", "ALV2027-01");
+            Ecran.Select("ALV2027-01");
             string pdf = Path.Combine(Donnees, "pdf", "101", "101_programme.pdf");
             File.Move(pdf, pdf + ".bak");
             Ecran.Tap(Notice);
